@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class GuideHand : MonoBehaviour
+{
+    private void Start()
+    {
+        image = GetComponent<Image>();
+        image.sprite = handsSprites[spriteIndex];
+    }
+
+    /// <summary>
+    /// Cycles through the hand sprites every animInterval seconds and wraps back to the first.
+    /// </summary>
+    private void Update()
+    {
+        time += Time.deltaTime;
+        if (time >= animInterval)
+        {
+            time = 0;
+            spriteIndex++;
+            if (spriteIndex >= handsSprites.Length)
+            {
+                spriteIndex = 0;
+            }
+            image.sprite = handsSprites[spriteIndex];
+        }
+    }
+
+    public void Hide()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class RewardedAdButton : MonoBehaviour
+{
+    public void ShowLoading(bool isLoading)
+    {
+        // Exactly one of the spinner and video icon is visible.
+        loading.gameObject.SetActive(isLoading);
+        videoImage.gameObject.SetActive(!isLoading);
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class RewardedVideoButton : MonoBehaviour
+{
+    public void ShowLoading(bool isLoading)
+    {
+        // Exactly one of the spinner and video icon is visible.
+        loading.gameObject.SetActive(isLoading);
+        videoImg.gameObject.SetActive(!isLoading);
+    }
+
+    public Button Button
+    {
+        get
+        {
+            // Looked up on each access; null if this object has no Button.
+            return GetComponent<Button>();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class ShopCell : MonoBehaviour
+{
+    public void SetShopItem(ShopItem shopItem)
+    {
+        // Price is shown as the item's preformatted string.
+        titleText.text = shopItem.Title;
+        priceText.text = shopItem.Price;
+    }
+}

@@ -1,0 +1,11 @@
+namespace SimpleJSON
+{
+    /// <summary>
+    /// Compact gives single-line output; Indent gives multi-line output.
+    /// </summary>
+    public enum JSONTextMode
+    {
+        Compact,
+        Indent
+    }
+}
