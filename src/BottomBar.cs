@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using Reg;
+using static Reg;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;

@@ -1,5 +1,3 @@
-using HiddenObjects.Common.Data;
-using HiddenObjects.Common.Data.PRefDatabase;
 using UnityEngine;
 using Utils;
 

@@ -1,5 +1,4 @@
 using System;
-using Analytics.LevelEvent;
 /// <summary>
 /// Lazily created singleton that decides win-page gifts. It is not thread-safe.
 /// </summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Reg;
+using static Reg;
 
 #if UNITY_EDITOR
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using Config;
 using Facebook.Unity;
 
 public partial class PlatformUtils

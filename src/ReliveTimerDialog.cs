@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Reg;
+using static Reg;
 
 public partial class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using Reg;
+using static Reg;
 
 public partial class ShopDialog : Dialog
 {

@@ -1,4 +1,3 @@
-using HiddenObjects.Common.Data;
 using SimpleJSON;
 using UnityEngine;
 

@@ -1,10 +1,8 @@
-using GameCoreHotfix;
 using UnityEngine.UI;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.Assertions;
-using Selrator.ReportTool;
 
 public partial class TimeOutDialog : Dialog<TimeOutDialogContext>
 {

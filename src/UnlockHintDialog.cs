@@ -1,5 +1,5 @@
-using AdinCube;
-using Reg;
+using static AdinCube;
+using static Reg;
 using UnityEngine;
 
 public partial class UnlockHintDialog : Dialog<UnlockHintDialogContext>

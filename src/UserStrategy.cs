@@ -1,4 +1,3 @@
-using Analytics.LevelEvent;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,4 +1,3 @@
-using Regulus.Utility;
 using System;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,11 +1,8 @@
 using System;
 using DG.Tweening;
-using GameCoreHotfix;
-using MoreMountains.NiceVibrations;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Assertions;
-using Selrator.ReportTool;
 
 public partial class WinDialogContext : DialogContext
 {
