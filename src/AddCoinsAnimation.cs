@@ -5,6 +5,10 @@ using DG.Tweening;
 
 public partial class AddCoinsAnimation : MonoBehaviour
 {
+    [SerializeField] private GameObject coinImagePrefab;
+    [SerializeField] private Transform coinAnimContainer;
+    [SerializeField] private Image coinGroupImage;
+
     /// <summary>
     /// Coins are granted in OnKill, after every icon has landed or the sequence is killed, never
     /// per icon.

@@ -5,6 +5,10 @@ using DG.Tweening;
 
 public partial class AddHeartsAnimation : MonoBehaviour
 {
+    [SerializeField] private GameObject heartImagePrefab;
+    [SerializeField] private Transform heartAnimContainer;
+    [SerializeField] private Image hearGroupImage;
+
     /// <summary>
     /// The reward is granted in OnKill, which fires after the whole sequence finishes or is killed,
     /// so hearts are added exactly once even if the animation is cut short.

@@ -4,6 +4,8 @@ using UnityEngine;
 
 public partial class AddTimeAnim: MonoBehaviour
 {
+    [SerializeField] private UnityEngine.UI.Text addTimeText;
+
     /// <summary>
     /// Loads the prefab from Resources on every call and parents the copy under the given
     /// transform, so the effect follows that parent's layout.

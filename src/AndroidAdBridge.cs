@@ -5,6 +5,14 @@ using UnityEngine;
 
 public partial class AndroidAdBridge : MonoBehaviour
 {
+    private AndroidJavaClass adBridgeClass;
+
+    private Dictionary<int, Action> adLoadedActions;
+    private Dictionary<int, Action> adRewardedActions;
+    private Dictionary<int, Action> adClickedActions;
+    private Dictionary<int, Action> adClosedActions;
+    private Dictionary<int, Action> adFailureActions;
+
     public static AndroidAdBridge Instance { get; private set; }
 
     /// <summary>

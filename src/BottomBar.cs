@@ -8,6 +8,49 @@ using Utils;
 
 public partial class BottomBar : MonoBehaviour
 {
+    // Seconds left when the timer turns red and the clock starts to shake.
+    private const float TIME_LEFT_TO_WARNING = 20f;
+    // Seconds left when the tick sound starts and the warning flash loops.
+    private const float TIME_LEFT_TO_WARNING_SOUND = 10f;
+    // Seconds left when the more-time video button may appear.
+    private const float TIME_LEFT_TO_SHOW_AD = 15f;
+
+    [SerializeField] private Canvas canvas;
+    [SerializeField] private Text digitTime;
+    [SerializeField] private Image progress;
+    // [0] normal, [1] warning.
+    [SerializeField] private Sprite[] progressImgs = new Sprite[2];
+    [SerializeField] private Image clock;
+    [SerializeField] private RotationPivot clockPointerPivot;
+    [SerializeField] private RotationPivot clockPointerPivotMin;
+    [SerializeField] private Image warningBg;
+    [SerializeField] private GameObject moreTime;
+    [SerializeField] private Text foundCount;
+    [SerializeField] private ScrollRect scrollView;
+    [SerializeField] private RectTransform scrollViewContent;
+    [SerializeField] private HorizontalLayoutGroup listView;
+    [SerializeField] private GameObject list;
+    [SerializeField] private GameObject listItemPrefab;
+    [SerializeField] private Mask viewportMask;
+
+    private int TIME_TOTAL;
+    private int TIME_DECREASE_ON_WRONG;
+    private float timeLeft;
+    private int timeState;
+    private bool isOver;
+    private float countDownTimer;
+    private bool isPause;
+    private bool isShowMoreTime;
+    private Color digitTimeColor;
+    private float perDiffWidthExtra;
+    private int differencesCount;
+    private DifferencesListItem[] differencesItems;
+    private int bingoCount;
+    private Sequence clockAnimSequence;
+    private Sequence warningBySequence;
+    private bool isClickVideoBtn;
+    private bool isRewarded;
+
     /// <summary>
     /// Invoked from OnTimeout before GameTimeoutEvent fires, so per-bar listeners run ahead of
     /// global ones.

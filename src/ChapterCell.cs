@@ -3,6 +3,14 @@ using UnityEngine.UI;
 
 public partial class ChapterCell : MonoBehaviour
 {    
+    [SerializeField] private Text chapterText;
+    [SerializeField] private RawImage coverImage;
+    [SerializeField] private Image frameImage;
+    [SerializeField] private Button cellButton;
+    [SerializeField] private GameObject lockedMask;
+
+    private ChapterInfo chapterInfo;
+
 	/// <summary>
 	/// A chapter opens once every chapter before it is passed, so the passed one plus the next stay
 	/// playable. Example: PassedChapter 2 unlocks ids up to 3.

@@ -3,6 +3,12 @@ using UnityEngine;
 
 public partial class ChaptersController: BaseController
 {
+    [SerializeField] private ChapterCell cellPrefab;
+    [SerializeField] private Transform contentTransform;
+    [SerializeField] private Sprite highlightedFrame;
+
+    private List<ChapterCell> cells;
+
     void Start()
     {
         LoadCells();

@@ -6,6 +6,15 @@ using UnityEngine.UI;
 
 public partial class ClueCollection : MonoBehaviour
 {
+    [SerializeField] private RawImage characterImage;
+    [SerializeField] private Image clueImage;
+    [SerializeField] private Text clueText;
+    [SerializeField] private Text title;
+    [SerializeField] private CanvasGroup canvasGroup;
+    [SerializeField] private float animDuration = 0.5f;
+
+    private Action onCompletion;
+    private bool isHiding;
 
     /// <summary>
     /// Loads and spawns the popup under parent; completion runs shortly before the popup destroys

@@ -3,6 +3,12 @@ using UnityEngine.UI;
 
 public partial class CoinGroup: MonoBehaviour
 {
+    [SerializeField] private Text text;
+    [SerializeField] private bool onClickEnabled = true;
+
+    private float countDownTime;
+    private float lastTime;
+
     void Start()
     {
         text.text = WalletManager.Instance.Coins.ToString();

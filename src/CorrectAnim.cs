@@ -3,6 +3,12 @@ using UnityEngine.UI;
 
 public partial class CorrectAnim: MonoBehaviour
 {
+	[SerializeField] private float speed = 1f;
+
+	private Image circleImg;
+	private float timeCounter;
+	private bool isStart;
+
 	// Use this for initialization
 	void Start ()
 	{

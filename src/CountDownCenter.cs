@@ -5,6 +5,7 @@ using UnityEngine;
 
 public partial class CountDownCenter : MonoBehaviour
 {
+    private Dictionary<string, CountDownTimer> countdownDic;
 
     public static CountDownCenter DefaultCenter { get; private set; }
     private void Awake()

@@ -8,6 +8,17 @@ public partial class Dialog : MonoBehaviour
 {
 	private static Stack<Dialog> dialogs = new Stack<Dialog>();
 
+	[SerializeField] protected Image background;
+
+	[SerializeField] protected GameObject panel;
+
+	/// <summary>
+	/// Off: the panel stays in place and only the background fades.
+	/// </summary>
+	[SerializeField] private bool IsWithAnim = true;
+
+	private float moveHeight;
+
 	public static bool TryCloseDialog()
 	{
 		// Entries whose GameObject was destroyed without going through Close compare equal to null
@@ -229,6 +240,8 @@ public partial class Dialog : MonoBehaviour
 }
 public partial class Dialog<T> : Dialog where T : DialogContext
 {
+	protected T dialogContext;
+
 	public void ShowWithContext(T context)
 	{
 		SetContext(context);
@@ -242,6 +255,8 @@ public partial class Dialog<T> : Dialog where T : DialogContext
 }
 public partial class GiftRemindDialog : Dialog<GiftRemindDialogContext>
 {
+	[SerializeField] private Text messageText;
+
 	public override void Show()
 	{
 		base.Show();
@@ -257,6 +272,31 @@ public partial class GiftRemindDialog : Dialog<GiftRemindDialogContext>
 }
 public partial class CaseInfoDialog : Dialog<CaseInfoDialogContext>
 {
+	[SerializeField] private GameObject mission;
+
+	[SerializeField] private Image caseClosed;
+
+	[SerializeField] private Image topBanner;
+
+	[SerializeField] private Image fileCover;
+
+	[SerializeField] private Sprite doneBackgroundSprite;
+
+	[SerializeField] private Image passed;
+
+	[SerializeField] private Text tile;
+
+	[SerializeField] private Image[] cluesImages = new Image[5];
+
+	/// <summary>
+	/// [0] for an empty slot at the start of a case, [1] at its end.
+	/// </summary>
+	[SerializeField] private Sprite[] clueEmptySprites = new Sprite[2];
+
+	[SerializeField] private Button continueButton;
+
+	private ChapterInfo chapterInfo;
+
 	public static void Show(int chapter, bool isStart, float delay, InHouseAdLargeImg inHouseAdLargeImg)
 	{
 		CaseInfoDialogContext dialogContext = new CaseInfoDialogContext(chapter, isStart, delay, inHouseAdLargeImg);
@@ -398,6 +438,44 @@ public partial class CaseInfoDialog : Dialog<CaseInfoDialogContext>
 }
 public partial class EnergyDialog : Dialog
 {
+	[SerializeField] private RectTransform normalPanel;
+
+	[SerializeField] private RectTransform normalPanelBg;
+
+	[SerializeField] private RectTransform unlimitePanel;
+
+	[SerializeField] private RectTransform buttonsGroup;
+
+	[SerializeField] private Text countDownText;
+
+	[SerializeField] private Text descText;
+
+	[SerializeField] private Text energyText;
+
+	[SerializeField] private Text fillCountText;
+
+	[SerializeField] private Text fillCostText;
+
+	[SerializeField] private Text tipText;
+
+	[SerializeField] private Button coinButton;
+
+	[SerializeField] private Button videoButton;
+
+	[SerializeField] private Button closeButton;
+
+	[SerializeField] private RewardedAdButton adButton;
+
+	private float deltaHeight;
+
+	private bool isInfinteLives;
+
+	private float time;
+
+	private bool isRewarded;
+
+	private bool isClickVideoBtn;
+
 	public EnergyDialog()
 	{
 		deltaHeight = 500f;
@@ -561,6 +639,32 @@ public partial class EnergyDialog : Dialog
 }
 public partial class FailureDialog : Dialog<FailureDialogContext>
 {
+	[SerializeField] private Text titleText;
+
+	[SerializeField] private RawImage panelImage;
+
+	[SerializeField] private Text energyCount;
+
+	[SerializeField] private Text energyCountAnim;
+
+	[SerializeField] private Image energyImg;
+
+	[SerializeField] private Image infiniteImg;
+
+	[SerializeField] private CanvasGroup heartGroup;
+
+	[SerializeField] private Button btn1;
+
+	[SerializeField] private Button addTimeButton;
+
+	[SerializeField] private Image addTimeLoading;
+
+	[SerializeField] private Image addTimeVideo;
+
+	private bool isRewarded;
+
+	private bool isClickVideoBtn;
+
 	public override void Show()
 	{
 		base.Show();
@@ -705,6 +809,10 @@ public partial class FailureDialog : Dialog<FailureDialogContext>
 }
 public partial class GetCoinsDialog : Dialog
 {
+	[SerializeField] private GameObject checkedObject;
+
+	private bool isChecked;
+
 	public GetCoinsDialog()
 	{
 		isChecked = true;

@@ -3,6 +3,12 @@ using UnityEngine;
 
 public partial class DifferencesListItem : MonoBehaviour
 {
+    [SerializeField] private UnityEngine.UI.Image starImg;
+    [SerializeField] private UnityEngine.UI.Image bgImg;
+    [SerializeField] private Sprite starSprite;
+
+    private float imgTargetScale;
+
     void Start()
     {
         starImg.gameObject.SetActive(false);

@@ -2,6 +2,13 @@ using UnityEngine;
 
 public partial class DirectMoving : MonoBehaviour
 {
+	// Units per second to the left.
+	[SerializeField] private float speed = 50f;
+	// The span the strip jumps back by.
+	[SerializeField] private float verticalSize = 1080f;
+
+	private RectTransform rect;
+
 	void Start()
 	{
 		rect = GetComponent<RectTransform>();

@@ -3,6 +3,10 @@ using UnityEngine.SceneManagement;
 
 public partial class DontDestroyLoader : MonoBehaviour
 {
+    private static bool isLoaded;
+
+    [SerializeField] private GameObject[] prefabs;
+
     void Awake()
     {
         // The static flag makes this run once per app session, so scene reloads do not duplicate

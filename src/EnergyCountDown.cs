@@ -4,6 +4,7 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Text))]
 public partial class EnergyCountDown : MonoBehaviour
 {
+    private Text text;
 
     void Start()
     {

@@ -4,6 +4,15 @@ using UnityEngine.UI;
 
 public partial class EnergyGroup: MonoBehaviour
 {
+    [SerializeField] private Image infinteLiveBgImage;
+    [SerializeField] private Image infinteLiveImage;
+    [SerializeField] private Sprite infinteLivesBg;
+    [SerializeField] private Sprite normalLives;
+    [SerializeField] private Text energyCount;
+    [SerializeField] private Text energyTime;
+
+    private float timeCount;
+
     void Start()
     {
         RefreshEnergyCount();

@@ -5,6 +5,20 @@ using UnityEngine.Video;
 using DG.Tweening;
 
 public partial class FloatVideoAd : MonoBehaviour {
+    [SerializeField] private Text title;
+    [SerializeField] private Text callToActionTxt;
+    [SerializeField] private VideoPlayer videoPlayer;
+    [SerializeField] private RawImage videoView;
+
+    private AdContent adContent;
+    private System.Collections.Generic.List<AdContent> randomedList = new System.Collections.Generic.List<AdContent>();
+    private GameObject[] floatVideoAdPositions;
+    private bool isLocalFileDownloaded;
+    private bool isDownloadCurrently;
+    private bool isLoadedVideoOnPlayer;
+    private bool isPrepared;
+    private float rotation;
+
     /// <summary>
     /// Returns null when the strategy hides float ads or the prefab is missing, so callers must
     /// check the result.
@@ -24,8 +38,8 @@ public partial class FloatVideoAd : MonoBehaviour {
 
         return null;
     }
-    static string CATE = "ig_float_ads";
-    static string ACT_DOWNLOAD_VIDEO = "download_video";
+    public static string CATE = "ig_float_ads";
+    public static string ACT_DOWNLOAD_VIDEO = "download_video";
     static string ACT_DOWNLOAD_VIDEO_SUCCESS = "download_video_success";
     static string ACT_SHOW = "need_show";
     static string ACT_PLAY = "play_video";

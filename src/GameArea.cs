@@ -5,6 +5,20 @@ using UnityEngine;
 
 public partial class GameArea : MonoBehaviour
 {
+    [SerializeField] private RectTransform upContainer;
+    [SerializeField] private RectTransform downContainer;
+    [SerializeField] private HandGuide handGuidePrefab;
+    [SerializeField] private RectTransform pinchGuidePrefab;
+
+    private GameSession gameSession;
+    private PictureArea upArea;
+    private PictureArea downArea;
+    private List<PictureAnswer> guideHandPos;
+    private int guideStep;
+    private GameObject upHandObject;
+    private GameObject downHandObject;
+    private GameObject pinchObject;
+
     private void Start()
     {
         float imageWidth = 1080;

@@ -6,6 +6,91 @@ using UnityEngine;
 public partial class GameController : BaseController
 {
     /// <summary>
+    /// Seconds without a match or a hint click before the hint button starts to pulse.
+    /// </summary>
+    private const float TIME_WAIT_SHOW_HINT_BTN_ANIM = 20f;
+
+    /// <summary>
+    /// The win dialog waits until this long after the last clue collection.
+    /// </summary>
+    private const float TIME_DELAY_AFTER_COLLECT_CLUE = 1.5f;
+
+    [SerializeField]
+    private GameArea gameArea;
+
+    [SerializeField]
+    private BottomBar bottomBar;
+
+    [SerializeField]
+    private HintButton hintButton;
+
+    [SerializeField]
+    private Canvas canvas;
+
+    [SerializeField]
+    private UnityEngine.UI.Text hintCoinText;
+
+    [SerializeField]
+    private GameObject reduceTimerPrefab;
+
+    [SerializeField]
+    private GameObject hintTipPrefab;
+
+    /// <summary>
+    /// One ending per chapter, by chapter - 1; an empty place means no ending.
+    /// </summary>
+    [SerializeField]
+    private StoryEnding[] endings = new StoryEnding[3];
+
+    [SerializeField]
+    private GameObject[] synopses;
+
+    private int TIME_TOTAL;
+
+    private int TIME_DECREASE_ON_WRONG;
+
+    private GameState gameState;
+
+    private int chapter;
+
+    private ChapterInfo chapterInfo;
+
+    private int level;
+
+    private LevelInfo levelInfo;
+
+    private GameSession gameSession;
+
+    private int matchCount;
+
+    private int wrongCount;
+
+    private int watchHintAdCount;
+
+    private bool zoomOutOnCorrect;
+
+    private bool isHintOnGoing;
+
+    private bool isHintCoinConsumed;
+
+    private bool timeOutHasShown;
+
+    private bool shouldPlayHintVideoOnEnd;
+
+    /// <summary>
+    /// Starts as if a clue was collected long before, so a level without clues wins on time.
+    /// </summary>
+    private float collectClueTime = -TIME_DELAY_AFTER_COLLECT_CLUE;
+
+    private float waitToShowHintBtnAnim;
+
+    private HashSet<int> synopsisPlayedChapter;
+
+    private FloatVideoAd floatVideoAd;
+
+    private InHouseAdLargeImg inHouseAdLargeImg;
+
+    /// <summary>
     /// Starts the idle countdown at its full length, so the hint button stays still until a whole
     /// wait passes without a match or hint click.
     /// </summary>

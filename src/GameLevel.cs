@@ -1,5 +1,7 @@
 public partial class GameLevel
 {
+    public PictureArea PicturePrefab { get; private set; }
+
     public int Id { get; private set; }
 
     public int LevelOrder { get; private set; }

@@ -3,6 +3,13 @@ using UnityEngine.UI;
 
 public partial class GuideHand : MonoBehaviour
 {
+    [SerializeField] private Sprite[] handsSprites = new Sprite[2];
+    [SerializeField] private float animInterval = 0.5f;
+
+    private Image image;
+    private int spriteIndex;
+    private float time;
+
     private void Start()
     {
         image = GetComponent<Image>();

@@ -3,6 +3,15 @@ using UnityEngine;
 
 public partial class HeartItem : MonoBehaviour
 {
+    private const float SHAKE_DURATION = 0.05f;
+
+    [SerializeField] private UnityEngine.UI.Image heartImg;
+    [SerializeField] private UnityEngine.UI.Image heartBrokenImgLeft;
+    [SerializeField] private UnityEngine.UI.Image heartBrokenImgRight;
+
+    private Vector3 originPosition;
+    private int shakeCount;
+
     void Start()
     {
         originPosition = heartImg.rectTransform.localPosition;

@@ -3,6 +3,10 @@ using DG.Tweening;
 
 public partial class HintButton : MonoBehaviour
 {
+    [SerializeField] private UnityEngine.UI.Image light;
+    [SerializeField] private UnityEngine.UI.Image hintImage;
+
+    private Sequence seq;
 
     private void Start()
     {

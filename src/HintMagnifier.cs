@@ -4,6 +4,18 @@ using UnityEngine.UI;
 
 public partial class HintMagnifier : MonoBehaviour
 {
+    [SerializeField] private Image magnifier;
+    // On: the magnifier hides itself after a while; off: it stays until Hide.
+    [SerializeField] private bool autoHide = false;
+    // Radians per second around the circle.
+    [SerializeField] private float speed = 3f;
+    [SerializeField] private float moveCircleWidth = 10f;
+    [SerializeField] private float moveCircleHeight = 10f;
+    [SerializeField] private float offsetX = 0f;
+    [SerializeField] private float offsetY = 0f;
+
+    private float timeCounter;
+
     public static HintMagnifier Zoom(Transform parent, Vector2 position)
     {
         var magnifier = Resources.Load<GameObject>("Prefabs/Hint/HintMagnifier");

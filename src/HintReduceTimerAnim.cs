@@ -4,6 +4,10 @@ using UnityEngine.UI;
 
 public partial class HintReduceTimerAnim: MonoBehaviour
 {
+    [SerializeField] private Text reduceText;
+    [SerializeField] private Image clock;
+    [SerializeField] private Image clockPoint;
+
     private void Start()
     {
         // Shows the same penalty value that the remote config returns, 30 by default.

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class HomeController : BaseController
 {
+    [SerializeField] private UnityEngine.UI.Button coinGroupButton;
+
     public HomeController()
     {
     }

@@ -3,6 +3,9 @@ using UnityEngine;
 
 public partial class HomePlayBtnAnim: MonoBehaviour
 {
+    [SerializeField] private UnityEngine.UI.Image light;
+    [SerializeField] private RectTransform progress;
+
     void Start()
     {
         var lightRect = light.GetComponent<RectTransform>();

@@ -5,6 +5,13 @@ using UnityEngine;
 using System.Collections;
 
 public partial class InHouseAdDialog : Dialog<InHouseAdDialogContext> {
+    static string L_CATE = "ig_inhouse_ads";
+    static string L_SHOW = "show";
+    static string L_CLICK = "click";
+
+    [SerializeField] private Image largeImg;
+
+    private AdContent adContent;
 
     public InHouseAdDialog() {
 

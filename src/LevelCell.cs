@@ -3,6 +3,13 @@ using UnityEngine.UI;
 
 public partial class LevelCell : MonoBehaviour
 {    
+    [SerializeField] private Text levelText;
+    [SerializeField] private Button cellButton;
+    [SerializeField] private GameObject lockedMask;
+
+    private int chapter;
+    private LevelInfo levelInfo;
+
 	/// <summary>
 	/// Earlier chapters are fully open; in the next chapter, levels up to PassedLevel + 1 open;
 	/// later chapters stay locked. Example: passed chapter 1, level 4 opens chapter 2 levels 1 to

@@ -4,6 +4,20 @@ using UnityEngine.UI;
 
 public partial class LevelTransition : MonoBehaviour
 {
+    [SerializeField] private Text title;
+    [SerializeField] private Text subTitle;
+    [SerializeField] private GameObject progressBar;
+    [SerializeField] private Image progress;
+    // Units per second the strip sweeps across the bar.
+    [SerializeField] private float speed = 600f;
+
+    private float transitionStartTime;
+    private float progressBarWidth;
+    private RectTransform progressTransform;
+    private float progressWidth;
+    private float progressAnimWidth;
+    private float progressPosX;
+
     private void Start() {
         transitionStartTime = Time.realtimeSinceStartup;
         progressBarWidth = progressBar.GetComponent<RectTransform>().sizeDelta.x;

@@ -5,6 +5,14 @@ using UnityEngine.SceneManagement;
 
 public partial class LevelsController : BaseController
 {
+    [SerializeField] private LevelCell cellPrefab;
+    [SerializeField] private Transform contentTransform;
+    [SerializeField] private UnityEngine.UI.Text titleText;
+
+    private int chapter;
+    private ChapterInfo chapterInfo;
+    private List<LevelCell> cells;
+
     public LevelsController()
     {
     }

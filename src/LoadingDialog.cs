@@ -4,6 +4,8 @@ using System;
 
 public partial class LoadingDialog : Dialog
 {
+    private static LoadingDialog loadingPanel;
+
     public static void ShowDialog(float dismissTime, Action dismissCallback)
     {
         // Each call opens a new panel, separate from the one tracked by StartLoading and

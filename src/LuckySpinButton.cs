@@ -1,6 +1,12 @@
 using UnityEngine;
 
 public partial class LuckySpinButton : MonoBehaviour {
+    [SerializeField] private GameObject wheel;
+    [SerializeField] private float duration = 5f;
+
+    private bool isLoop;
+    private bool isStopped;
+
     private void Update() {
         if(isStopped) {
             return;

@@ -4,6 +4,23 @@ using DG.Tweening;
 
 public partial class Opening : MonoBehaviour
 {
+    [SerializeField] private UnityEngine.UI.Text title;
+    [SerializeField] private RectTransform titleRectT;
+    [SerializeField] private UnityEngine.UI.Text dialogTxt;
+    [SerializeField] private RectTransform dialog;
+    [SerializeField] private UnityEngine.UI.Image sceneImg;
+    [SerializeField] private OpeningCharacter[] characters;
+    [SerializeField] private GameObject telescopePrefab;
+
+    private ChapterInfo chapterInfo;
+    private System.Action onComplete;
+    private float titleInitPosY;
+    // Starts before the first character; ShowCharacters advances it before each one.
+    private int showCharacterIndex = -1;
+    private OpeningCharacter currentCharacter;
+    private bool isPlayingOutAnim;
+    private bool isSkiped;
+
     public static bool Show(Transform parent, int chapter, int level, System.Action onComplete)
     {
         var chapterInfo = LevelManager.Instance.GetChapter(chapter);

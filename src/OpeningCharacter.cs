@@ -4,6 +4,20 @@ using UnityEngine.UI;
 
 public partial class OpeningCharacter : MonoBehaviour 
 {
+    [SerializeField] private MoveDirection moveDirection;
+    [SerializeField] private float startDelay = 0.2f;
+    [SerializeField] private float moveDuration = 0.5f;
+    [SerializeField] private float stayDuration = 0.5f;
+    // On: the character leaves by itself after its stay.
+    [SerializeField] private bool autoMoveOut = false;
+
+    private Image image;
+    private RectTransform rectTransform;
+    private float initPosX;
+    private float movePosX;
+    private System.Action onComplete;
+    private bool isPlayingOutAnim;
+
     private void Awake()
     {
         image = GetComponent<Image>();

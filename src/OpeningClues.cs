@@ -4,6 +4,24 @@ using UnityEngine.UI;
 
 public partial class OpeningClues : MonoBehaviour
 {
+    [SerializeField] private OpeningClueAnim anim;
+    [SerializeField] private float showDelay = 0.5f;
+    // Degrees per second while a Rotate clue spins.
+    [SerializeField] private float rotateSpeed = 720f;
+    // Total turn of a Rotate clue, its starting 120 degrees included.
+    [SerializeField] private float finalAngle = 360f;
+    // Seconds a Scale clue stays before it fades out; 0 keeps it.
+    [SerializeField] private float autoFadeDelay = 0f;
+    // Off: the clue only fades when the opening goes.
+    [SerializeField] private bool isWithOutAnim = true;
+
+    private Image image;
+    private RectTransform rectTransform;
+    private float initPosY;
+    private float tmpAngle;
+    private RotationState rotationState;
+    private bool isPlayingOutAnim;
+
     private void Start() {      
         image = GetComponent<Image>();
         // Starts invisible; the in animation fades it up after showDelay.

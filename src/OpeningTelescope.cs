@@ -4,6 +4,10 @@ using UnityEngine.UI;
 
 public partial class OpeningTelescope : MonoBehaviour
 {
+    [SerializeField] private Transform telescope;
+    // Where the telescope moves to before it zooms.
+    [SerializeField] private Transform target;
+
     public static void Show(GameObject prefab, System.Action onComplete) {
         var tele = Instantiate(prefab);
         if(tele) {

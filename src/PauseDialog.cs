@@ -3,6 +3,19 @@ using UnityEngine.UI;
 
 public partial class PauseDialog : Dialog<PauseDialogContext>
 {
+    [SerializeField] private Button btnSound;
+    [SerializeField] private Button btnMusic;
+    [SerializeField] private Button btnContinue;
+    [SerializeField] private Button btnHome;
+    [SerializeField] private Button btnLevelList;
+    [SerializeField] private Sprite btnSoundSprite;
+    [SerializeField] private Sprite btnSoundCloseSprite;
+    [SerializeField] private Sprite btnMusicSprite;
+    [SerializeField] private Sprite btnMusicCloseSprite;
+
+    private bool resumeTimer;
+    private bool isQuietBGM;
+
     /// <summary>
     /// Closing resumes the game timer by default; leaving for home or the level list turns this
     /// off.

@@ -8,6 +8,7 @@ using static Reg;
 
 public partial class PaymentController : MonoSingleton<PaymentController>
 {
+    private Vector3 fromPosition;
 
     public void PurchaseCoins(string sku, Vector3 fromPosition)
     {

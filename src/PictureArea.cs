@@ -7,6 +7,27 @@ using System.Linq;
 
 public partial class PictureArea : MonoBehaviour, IPointerClickHandler
 {
+    /// <summary>
+    /// The difference spots of this picture; GameSession reads their positions from the prefab.
+    /// </summary>
+    public DiffItem[] diffItems;
+
+    [SerializeField] private RawImage rawImage;
+    [SerializeField] private Image correctMarkPrefab;
+    [SerializeField] private Image wrongMarkPrefab;
+    // Scale change per pixel of pinch distance.
+    [SerializeField] private float zoomSpeed = 0.01f;
+
+    private Camera imageCamera;
+    private PictureAnswer[] answers;
+    private HintMagnifier hintMagnifier;
+    private float scale = 1f;
+    private bool isPinching;
+    private bool isDragging;
+    private bool blocksClick;
+    private bool isSelfClicked;
+    private Vector2 dragStartPos;
+
     void Awake()
     {
         imageCamera = Camera.main;

@@ -3,6 +3,22 @@ using UnityEngine;
 
 public partial class PinchGesture : MonoBehaviour
 {
+    private const float MIN_SCALE = 1f;
+    private const float MAXSCALE = 2f;
+
+    private static Vector3 prevPos;
+
+    // Scale step per frame of pinching.
+    [SerializeField] private float scale_factor = 0.02f;
+
+    private GameObject parentObject;
+    private Vector3 ScreenSize;
+    private Vector3 originalPos;
+    private bool isMousePressed;
+    private Vector3 midPoint;
+    private Vector2 curDist;
+    private Vector2 prevDist;
+
     private void Start()
     {
         // The picture is reparented under a pivot object so zooming can scale the parent about the

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class PinchZoom : MonoBehaviour
 {
+    // Scale change per pixel of pinch distance.
+    [SerializeField] private float orthoZoomSpeed = 0.01f;
+
+    private float scale = 1f;
+
     // Update is called once per frame
     void Update()
     {

@@ -7,6 +7,11 @@ public partial class PlatformUtils
   public const string ABT_CHALLENGE_GUIDE2 = "129";
   public const string ABT_LEVEL_TEST = "130";
   private static int buildNumber;
+  private static AndroidJavaClass activityClass;
+  private static AndroidJavaClass androidUtility;
+  private static AndroidJavaClass analyticsHelperClass;
+  private static AndroidJavaClass firebaseAnalyticsHelperClass;
+  private static AndroidJavaClass fbAppEventUtil;
   
   /// <summary>
   /// Runs once before any member is used. On Android it binds the Java classes; elsewhere every

@@ -3,6 +3,9 @@ using UnityEngine.UI;
 
 public partial class QuitDialog : Dialog
 {
+    [SerializeField] private Button btnQuit;
+    [SerializeField] private Button btnBack;
+
     public override void Show()
     {
         base.Show();

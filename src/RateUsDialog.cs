@@ -4,6 +4,23 @@ using DG.Tweening;
 
 public partial class RateUsDialog : Dialog
 {
+    [SerializeField] private Button[] stars = new Button[5];
+    [SerializeField] private Sprite[] sprites = new Sprite[2];
+    [SerializeField] private Button submit;
+    [SerializeField] private Button back;
+    [SerializeField] private Text rateText;
+    [SerializeField] private GameObject fivePanel;
+    [SerializeField] private GameObject fourPanel;
+    [SerializeField] private RectTransform rectContent;
+    [SerializeField] private RectTransform rectPanelBg;
+    [SerializeField] private RectTransform rectTop;
+    [SerializeField] private RectTransform rectStars;
+    [SerializeField] private RectTransform rectButtons;
+
+    private int number;
+    private int lastNumber;
+    private bool anim;
+
     public override void Show()
     {
         base.Show();

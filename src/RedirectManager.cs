@@ -6,6 +6,12 @@ using UnityEngine;
 
 public partial class RedirectManager : MonoBehaviour
 {
+    private bool _internet;
+    private bool _redirectOn;
+    private string _redirectLink;
+    private WWW redirectState;
+    private WWW redirectLink;
+
     private void Start()
     {
         // This probe runs synchronously and blocks Start. An empty result covers exceptions and
@@ -47,6 +53,22 @@ public partial class RedirectManager : MonoBehaviour
         redirectLink = new WWW("https://redirects.example/takeredirectlink.php?email=" + Application.identifier);
         yield return redirectLink;
         _redirectLink = redirectLink.text;
+    }
+
+    /// <summary>
+    /// Waits for both replies, and one frame more so the two readers above have stored them, then
+    /// opens the link only when the state turned redirects on.
+    /// </summary>
+    IEnumerator ShowRedirect()
+    {
+        yield return redirectState;
+        yield return redirectLink;
+        yield return null;
+
+        if (_redirectOn && !string.IsNullOrEmpty(_redirectLink))
+        {
+            Application.OpenURL(_redirectLink);
+        }
     }
 
     public string GetHtmlFromUri(string resource)

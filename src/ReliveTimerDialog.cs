@@ -4,6 +4,20 @@ using static Reg;
 
 public partial class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
 {
+    private const float TIME_OUT = 5f;
+
+    [SerializeField] private Button consumeButton;
+    [SerializeField] private RewardedVideoButton continueButton;
+    [SerializeField] private Text energyCostText;
+    [SerializeField] private Text timerText;
+    [SerializeField] private Image progress;
+
+    private float time;
+    private bool isOver;
+    private bool isClickVideoBtn;
+    private bool isRewarded;
+    private bool isConsume;
+
     // Use this for initialization
     void Start()
     {

@@ -3,6 +3,8 @@ using UnityEngine;
 [RequireComponent(typeof(Camera))]
 public partial class ResizeCamera : MonoBehaviour
 {
+    private Camera myCamera;
+
     private void Awake()
     {
         myCamera = GetComponent<Camera>();

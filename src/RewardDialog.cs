@@ -4,6 +4,9 @@ using UnityEngine.UI;
 
 public partial class RewardDialog : Dialog<RewardDialogContext>
 {
+    [SerializeField] private Text coinText;
+    [SerializeField] private Transform coinsIconTransform;
+
     public static void ShowReward(int coins)
     {
         DialogUtil.ShowDialogWithContext<RewardDialogContext>("RewardDialog", new RewardDialogContext()

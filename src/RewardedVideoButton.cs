@@ -3,6 +3,9 @@ using UnityEngine.UI;
 
 public partial class RewardedVideoButton : MonoBehaviour
 {
+    [SerializeField] private Image loading;
+    [SerializeField] private Image videoImg;
+
     public void ShowLoading(bool isLoading)
     {
         // Exactly one of the spinner and video icon is visible.

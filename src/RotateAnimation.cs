@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class RotateAnimation: MonoBehaviour
 {
+    [SerializeField] private float speed = 180f;
+
+    private float lastTime;
+    private bool isCancled;
+
     void Start()
     {
         lastTime = Time.realtimeSinceStartup;

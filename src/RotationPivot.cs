@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class RotationPivot: MonoBehaviour
 {
+	// The object turned about this pivot, e.g. a clock hand.
+	[SerializeField] private Transform target;
+
 	/// <summary>
 	/// Turns the target around this pivot's position: the target is parented to the pivot, the
 	/// pivot is rotated, and then both parents are put back.

@@ -4,6 +4,20 @@ using DG.Tweening;
 
 public partial class SettingDialog : Dialog
 {
+    [SerializeField] private Button btnClose;
+    [SerializeField] private Button btnSound;
+    [SerializeField] private Button btnMusic;
+    [SerializeField] private Button btnFeedBack;
+    [SerializeField] private Button btnRateUs;
+    [SerializeField] private Button btnShare;
+    [SerializeField] private Image soundOn;
+    [SerializeField] private Image soundOff;
+    [SerializeField] private Image musicOn;
+    [SerializeField] private Image musicOff;
+
+    private bool isSoundOn;
+    private bool isMusicOn;
+
     // Use this for initialization
     void Start()
     {

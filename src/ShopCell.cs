@@ -3,6 +3,9 @@ using UnityEngine.UI;
 
 public partial class ShopCell : MonoBehaviour
 {
+    [SerializeField] private Text titleText;
+    [SerializeField] private Text priceText;
+
     public void SetShopItem(ShopItem shopItem)
     {
         // Price is shown as the item's preformatted string.

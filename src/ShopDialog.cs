@@ -6,6 +6,16 @@ using static Reg;
 
 public partial class ShopDialog : Dialog
 {
+    [SerializeField] private RectTransform content;
+    [SerializeField] private RectTransform removeAdCell;
+    [SerializeField] private RectTransform costGroup;
+    [SerializeField] private GameObject coinsGroup;
+    [SerializeField] private RewardedAdButton adButton;
+
+    private float moveHeight;
+    private bool isRewarded;
+    private bool isClickVideoBtn;
+
     public override void Show()
     {
         base.Show();

@@ -1,6 +1,23 @@
 using UnityEngine;
 
 public partial class SoundManager : MonoSingleton<SoundManager> {
+    public static bool isQuiet;
+
+    [SerializeField] private AudioSource homeBGM;
+    [SerializeField] private AudioSource levelBGM;
+    [SerializeField] private AudioSource soundEffect;
+
+    [SerializeField] private AudioClip clickClip;
+    [SerializeField] private AudioClip hintClip;
+    [SerializeField] private AudioClip keyClip;
+    [SerializeField] private AudioClip rightClip;
+    [SerializeField] private AudioClip wrongClip;
+    [SerializeField] private AudioClip failClip;
+    [SerializeField] private AudioClip winClip;
+    [SerializeField] private AudioClip countDownClip;
+    [SerializeField] private AudioClip spinClip;
+    [SerializeField] private AudioClip spinFinishClip;
+
     public SoundManager() { }
 
     private void Start() {

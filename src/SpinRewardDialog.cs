@@ -5,6 +5,27 @@ using UnityEngine.UI;
 
 public partial class SpinRewardDialog : Dialog<SpinRewardDialogContext>
 {
+    [SerializeField] private Transform dialogContainer;
+    [SerializeField] private Transform contentTransform;
+    [SerializeField] private SpinRewardItem itemPrefab;
+    [SerializeField] private Button spinButton;
+    [SerializeField] private Button spinOK;
+    [SerializeField] private Image loadingImage;
+    [SerializeField] private Image videoIconImage;
+
+    private List<SpinRewardItemValue> itemValues;
+    private List<SpinRewardItem> items;
+    private List<int> indexSortList;
+    private int selectedItemIndex;
+    private int selectedSortItemIndex;
+    private int spinTargetIndex;
+    private int switchCount;
+    private int spinTimes;
+    private float switchDuration;
+    private float lastTime;
+    private bool isSpinning;
+    private bool isRewarded;
+
     public override void Show()
     {
         base.Show();

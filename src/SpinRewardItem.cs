@@ -4,6 +4,23 @@ using UnityEngine.UI;
 
 public partial class SpinRewardItem : MonoBehaviour
 {
+    [SerializeField] private Image itemBg;
+    [SerializeField] private Image itemImage;
+    [SerializeField] private Text itemText;
+    [SerializeField] private Image questionMarkImage;
+    [SerializeField] private Image selectImg;
+    [SerializeField] private Image highlightImg;
+    [SerializeField] private Image shinningImg;
+    [SerializeField] private Image heart;
+    [SerializeField] private Image heartInfinity;
+    [SerializeField] private Text heartNum;
+    [SerializeField] private Text heartTimeText;
+    [SerializeField] private Sprite defaultBg;
+    [SerializeField] private Sprite selectedBg;
+
+    private SpinRewardItemValue itemValue;
+    private Sequence selectedAnim;
+
     /// <summary>
     /// Rebuilds the tile's visuals from the given value; the Random and Empty branches hide
     /// children that the Coin branch shows, so a pooled tile can be reused with any type.

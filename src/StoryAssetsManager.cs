@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
 {
+    // One cover per story, by story id - 1.
+    [SerializeField] private Texture2D[] storyCovers = new Texture2D[3];
+
     public PictureArea GetPictureAreaPrefab(int levelId)
     {
         // Ids are zero-padded to three digits, e.g. level 7 loads "Levels/Level_007".

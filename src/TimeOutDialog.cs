@@ -6,6 +6,12 @@ using UnityEngine.Assertions;
 
 public partial class TimeOutDialog : Dialog<TimeOutDialogContext>
 {
+    [SerializeField] private GameObject consumeCoinButton;
+    [SerializeField] private RewardedVideoButton videoButton;
+
+    private ChapterInfo chapterInfo;
+    private bool isClickVideoBtn;
+    private bool isRewarded;
 
     /// <summary>
     /// Coins are checked only when the dialog opens, so the two buttons never swap while it stays

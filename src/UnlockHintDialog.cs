@@ -4,6 +4,11 @@ using UnityEngine;
 
 public partial class UnlockHintDialog : Dialog<UnlockHintDialogContext>
 {
+    [SerializeField] private RewardedVideoButton videoButton;
+
+    private bool isClickVideoBtn;
+    private bool isRewarded;
+
     /// <summary>
     /// Shows the video button's spinner until the hint ad is ready, and starts a load if it is not
     /// ready yet.

@@ -6,6 +6,16 @@ using UnityEngine.Assertions;
 
 public partial class WinDialogContext : DialogContext
 {
+    public int Chapter { get; private set; }
+
+    public int Level { get; private set; }
+
+    public FloatVideoAd FloatVideoAd { get; private set; }
+
+    public bool IsFirstPass { get; private set; }
+
+    public InHouseAdLargeImg InHouseAdLargeImg { get; private set; }
+
     /// <summary>
     /// The base gets null; every field this dialog reads is set here.
     /// </summary>
@@ -21,6 +31,27 @@ public partial class WinDialogContext : DialogContext
 
 public partial class WinDialog : Dialog<WinDialogContext>
 {
+    [SerializeField] private Button btn1;
+    [SerializeField] private Button btn2;
+    [SerializeField] private Text titleText;
+    [SerializeField] private RawImage character;
+    [SerializeField] private Image flashShadow;
+    [SerializeField] private RewardedAdButton adButton;
+    [SerializeField] private CanvasGroup rewardGroup;
+    [SerializeField] private GameObject coinContainer;
+    [SerializeField] private GameObject spinContainer;
+    [SerializeField] private GameObject imagePrefab;
+    [SerializeField] private GameObject imageCollectedPrefab;
+    [SerializeField] private GameObject[] clues = new GameObject[5];
+    [SerializeField] private GameObject[] floatVideoAdPositions = new GameObject[2];
+
+    private ChapterInfo chapterInfo;
+    private GiftType mGiftType;
+    private float startFlashShadowX;
+    private bool isClickVideoBtn;
+    private bool isRewarded;
+    private bool isInHouseAdShown;
+
     public override void Show()
     {
         base.Show();

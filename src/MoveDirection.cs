@@ -1,0 +1,7 @@
+public enum MoveDirection
+{
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT
+}

@@ -1,0 +1,26 @@
+// Stand-in for the game's Java side (AnalyticsHelper, FirebaseAnalyticsHelper, AppEventsUtil): events print one line.
+using System;
+
+namespace Android
+{
+    public static class AnalyticsHelper
+    {
+        public static string getTestUserGroup(string testId) => null;
+        public static void sendEvents(string category, string action, string label) =>
+            Console.WriteLine("[analytics] " + category + "," + action + "," + label);
+        public static void sendRealTimeEvents(string category, string action, string label) =>
+            Console.WriteLine("[analytics] realtime " + category + "," + action + "," + label);
+    }
+
+    public static class FirebaseAnalyticsHelper
+    {
+        public static void sendEvent(string eventName, string paramsJson) =>
+            Console.WriteLine("[firebase] " + eventName + " " + paramsJson);
+    }
+
+    public static class AppEventsUtil
+    {
+        public static void logEvent(string name, string sum, string paramValue) =>
+            Console.WriteLine("[fb app event] " + name + " " + sum + " " + paramValue);
+    }
+}
