@@ -11,7 +11,8 @@
 //   pinch top|bottom F [X Y]       two fingers about (X,Y) move apart (F>1) or together (F<1) by F
 //   back                     the Escape key for one frame
 //   wait S                   run S seconds of frames
-//   show                     scene, open dialogs (top last), every active text, coins and hearts
+//   show                     scene, open dialogs (top last), every active text, coins and hearts,
+//                            and the buttons that press NAME can click on the top dialog, else the screen
 //   help, quit               (the player also ends when the game calls Application.Quit)
 using System;
 using System.Collections.Generic;
@@ -187,6 +188,10 @@ static class Program
 		}
 		WalletManager w = WalletManager.Instance;
 		Console.WriteLine($"coins: {w.Coins}  hearts: {(w.IsHeartsInfinite() ? "infinite" : w.Hearts.ToString())}");
+		// What Engine.Click would click: an enabled, interactable Button under no CanvasGroup that blocks it.
+		bool Blocked(Transform t) => t != null && (t.GetComponents<CanvasGroup>().Any(g => g.enabled && (!g.interactable || !g.blocksRaycasts)) || Blocked(t.parent));
+		IEnumerable<Button> live = Live<Button>(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Blocked(b.transform));
+		Console.WriteLine("buttons: " + string.Join(", ", live.Select(b => b.name).Distinct()));
 	}
 
 	const string Help = @"press NAME [ARG]       top dialog, else the screen: the Button named NAME, else its public method NAME(ARG)
@@ -197,6 +202,6 @@ drag top|bottom DX DY [X Y]   one finger from (X,Y) (default centre) moves DX,DY
 pinch top|bottom F [X Y]      two fingers about (X,Y) move apart (F>1) or together (F<1) by F
 back                   the Escape key for one frame
 wait S                 run S seconds of frames
-show                   scene, open dialogs (top last), active texts, coins and hearts
+show                   scene, open dialogs (top last), active texts, coins and hearts, buttons to press
 quit";
 }

@@ -15,6 +15,7 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static string identifier => "com.example.game";
         public static string persistentDataPath { get; internal set; } = Path.GetFullPath("save");
         public static void Quit() { Engine.Log("Application.Quit"); Engine.QuitRequested = true; }
         public static void OpenURL(string url) => Engine.Log("Application.OpenURL: " + url);
