@@ -80,9 +80,8 @@ static class Program
 		if (Engine.QuitRequested) { Console.WriteLine("(application quit)"); Environment.Exit(0); }
 	}
 
-	// The shown dialogs, top first: Dialog keeps them on a private stack.
-	static IEnumerable<Dialog> Dialogs() =>
-		((IEnumerable<Dialog>)typeof(Dialog).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Where(d => d != null);
+	// The dialogs on screen, top first: the last one made lies over the others.
+	static IEnumerable<Dialog> Dialogs() => UnityEngine.Object.FindObjectsOfType<Dialog>().Reverse();
 
 	static bool Under(Transform t, Transform root)
 	{
