@@ -96,7 +96,7 @@ static class Program
 	static void Press(string name, string arg)
 	{
 		Dialog top = Dialogs().FirstOrDefault();
-		Button b = Live<Button>(top).FirstOrDefault(x => x.name == name);
+		Button b = Buttons(top).FirstOrDefault(x => x.name == name);
 		if (b != null)
 		{
 			if (!Engine.Click(b.gameObject)) Console.WriteLine(name + " is not interactable");
@@ -111,6 +111,10 @@ static class Program
 				}
 		Console.WriteLine($"no button or handler {name} on {(top != null ? top.name : "the screen")}");
 	}
+
+	// The Buttons of the top dialog (else the screen), and any other Button that lies over everything at its centre.
+	static IEnumerable<Button> Buttons(Dialog top) => Live<Button>(top).Concat(Live<Button>(null).Where(x =>
+		Engine.HitTest(RectTransformUtility.WorldToScreenPoint(null, x.transform.position)) is GameObject g && Under(g.transform, x.transform)));
 
 	static void Cell(int n)
 	{
@@ -189,7 +193,7 @@ static class Program
 		Console.WriteLine($"coins: {w.Coins}  hearts: {(w.IsHeartsInfinite() ? "infinite" : w.Hearts.ToString())}");
 		// What Engine.Click would click: an enabled, interactable Button under no CanvasGroup that blocks it.
 		bool Blocked(Transform t) => t != null && (t.GetComponents<CanvasGroup>().Any(g => g.enabled && (!g.interactable || !g.blocksRaycasts)) || Blocked(t.parent));
-		IEnumerable<Button> live = Live<Button>(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Blocked(b.transform));
+		IEnumerable<Button> live = Buttons(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Blocked(b.transform));
 		Console.WriteLine("buttons: " + string.Join(", ", live.Select(b => b.name).Distinct()));
 	}
 

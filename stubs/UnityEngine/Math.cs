@@ -136,7 +136,7 @@ namespace UnityEngine
     // Seedable: the player and tests call InitState.
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
+        static System.Random rng = new System.Random();   // a new seed each run, as in the engine
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);   // max exclusive

@@ -18,6 +18,7 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -216,11 +217,11 @@ namespace UnityEngine.EventSystems
         {
             if (!go.activeSelf) return;
             var cv = go.GetComponent<Canvas>();
-            if (cv != null && cv.enabled && go.transform.parent == null) order = (cv.sortingLayerName == "Default" ? 0 : 100000) + cv.sortingOrder;
+            if (cv != null && cv.enabled && (go.transform.parent == null || cv.overrideSorting)) order = (cv.sortingLayerName == "Default" ? 0 : 100000) + cv.sortingOrder;
             if (go.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts)) return;
             var gr = go.GetComponent<Graphic>();
             var rt = (RectTransform)go.transform;
-            if (gr != null && gr.enabled && gr.raycastTarget && order >= bestOrder && rt.rect.Contains((Vector2)rt.InverseTransformPoint(world)))
+            if (gr != null && gr.enabled && gr.raycastTarget && order >= bestOrder && rt.lossyScale.x != 0 && rt.lossyScale.y != 0 && rt.rect.Contains((Vector2)rt.InverseTransformPoint(world)))
             { best = go; bestOrder = order; }
             foreach (var ch in go.transform.children.ToArray()) Walk(ch.gameObject, order, world, ref best, ref bestOrder);
         }
