@@ -14,8 +14,6 @@ namespace UnityEngine
         public static bool InFrame { get; private set; }
         // Exceptions thrown by game code inside messages/coroutines are logged (as Unity does) and kept here.
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        public static bool ThrowExceptions = false;
-        public static event Action FrameUpdate;
         public static event Action Booted;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -90,7 +88,6 @@ namespace UnityEngine
                 }
                 foreach (var b in Behaviours())
                     if (b.started && b.isActiveAndEnabled && !b.destroyed) Guard(() => Messages.Call(b, "Update"));
-                Guard(() => FrameUpdate?.Invoke());
 
                 foreach (var co in coroutines.ToArray())
                 {
@@ -133,7 +130,6 @@ namespace UnityEngine
             if (e is System.Reflection.TargetInvocationException t && t.InnerException != null) e = t.InnerException;
             Exceptions.Add(e);
             Log(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-            if (ThrowExceptions) throw new Exception("game exception", e);
         }
 
         internal static void RegisterRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
@@ -189,16 +185,9 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        // Harness helpers to press UI: see ENGINE_STATUS.md.
+        // Harness helpers to press UI.
         // Clicks a Button (if interactable) or the IPointerClickHandlers on the object.
         public static bool Click(GameObject go, Vector2? screenPoint = null) => UnityEngine.EventSystems.Pointer.Click(go, screenPoint);
-        // Finds the topmost raycast target under the screen point and clicks it (pointer down/up/click).
-        public static GameObject ClickAt(Vector2 screenPoint)
-        {
-            var go = HitTest(screenPoint);
-            if (go != null) Click(go, screenPoint);
-            return go;
-        }
         public static GameObject HitTest(Vector2 screenPoint) => UnityEngine.EventSystems.Pointer.HitTest(screenPoint);
     }
 

@@ -176,7 +176,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
     }
 
-    // The harness' clicks (Engine.Click / Engine.HitTest / Engine.ClickAt).
+    // The harness' clicks (Engine.Click / Engine.HitTest).
     internal static class Pointer
     {
         static bool Blocked(Transform t)
