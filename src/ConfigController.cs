@@ -67,8 +67,6 @@ public class ConfigController: MonoBehaviour
             if (!string.IsNullOrEmpty(xmlJsonConfig))
             {
                 node = JSON.Parse(xmlJsonConfig);
-                // SimpleJSON's indexer may return a non-null placeholder for an absent key, so
-                // callers can see zero from AsInt rather than their default.
                 node = node[key];
             }
         }catch

@@ -77,10 +77,7 @@ public partial class GameController : BaseController
 
     private bool shouldPlayHintVideoOnEnd;
 
-    /// <summary>
-    /// Starts as if a clue was collected long before, so a level without clues wins on time.
-    /// </summary>
-    private float collectClueTime = -TIME_DELAY_AFTER_COLLECT_CLUE;
+    private float collectClueTime;
 
     private float waitToShowHintBtnAnim;
 
@@ -134,6 +131,7 @@ public partial class GameController : BaseController
         GameEvents.ReliveTimerDialogResume.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnReliveTimerDialogResume));
         GameEvents.GameAddTimeEvent.AddListener(new UnityEngine.Events.UnityAction<float>(this.OnAddTimeVideoRewarded));
         GameEvents.PlayHintVideoOnEndEvent.AddListener(new UnityEngine.Events.UnityAction(this.SetPlayHintVideoOnEnd));
+        Reg.EventDispatcher.AddEventListener<AppEvent<string>>(EventName.HINT_VIDEO_REWARDED, this.OnHintVideoRewarded);
         this.PreLoadAds();
         // Opening pauses the game when it shows, so it has to run after the Ready timer is
         // scheduled; the opening's callback resumes play.
@@ -193,6 +191,7 @@ public partial class GameController : BaseController
         GameEvents.ReliveTimerDialogResume.RemoveListener(new UnityEngine.Events.UnityAction<bool>(this.OnReliveTimerDialogResume));
         GameEvents.GameAddTimeEvent.RemoveListener(new UnityEngine.Events.UnityAction<float>(this.OnAddTimeVideoRewarded));
         GameEvents.PlayHintVideoOnEndEvent.RemoveListener(new UnityEngine.Events.UnityAction(this.SetPlayHintVideoOnEnd));
+        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>(EventName.HINT_VIDEO_REWARDED, this.OnHintVideoRewarded);
     }
 
     /// <summary>
@@ -673,6 +672,15 @@ public partial class GameController : BaseController
     {
         this.bottomBar.PlayAddTimeAnim(true, extraTime);
         this.OnResume();
+    }
+
+    /// <summary>
+    /// Each rewarded hint video is counted for the level reports and gives 200 coins.
+    /// </summary>
+    private void OnHintVideoRewarded(AppEvent<string> evt)
+    {
+        this.watchHintAdCount++;
+        AddCoinsAnimation.AddCoins(200, this.hintButton.transform.position, true);
     }
 
     private void SetPlayHintVideoOnEnd()

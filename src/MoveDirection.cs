@@ -1,7 +1,5 @@
 public enum MoveDirection
 {
     UP,
-    DOWN,
-    LEFT,
-    RIGHT
+    DOWN
 }

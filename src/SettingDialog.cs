@@ -69,9 +69,7 @@ public partial class SettingDialog : Dialog
         musicOff.gameObject.SetActive(!isMusicOn);
         if (isMusicOn)
         {
-            // Both home and level music are started; which one plays is left to SoundManager.
             SoundManager.PlayHomeMusic();
-            SoundManager.PlayLevelMusic();
         }
         else
         {

@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 
 public partial class TimeOutDialog : Dialog<TimeOutDialogContext>
 {

@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 public partial class WinDialogContext : DialogContext
 {

@@ -99,7 +99,7 @@ static class Program
 		Button b = Buttons(top).FirstOrDefault(x => x.name == name);
 		if (b != null)
 		{
-			if (!Engine.Click(b.gameObject)) Console.WriteLine(name + " is not interactable");
+			if (!b.interactable || !Engine.Click(b.gameObject)) Console.WriteLine(name + " is not interactable");
 			return;
 		}
 		foreach (MonoBehaviour mb in Live<MonoBehaviour>(top))
@@ -112,8 +112,8 @@ static class Program
 		Console.WriteLine($"no button or handler {name} on {(top != null ? top.name : "the screen")}");
 	}
 
-	// The Buttons of the top dialog (else the screen), and any other Button that lies over everything at its centre.
-	static IEnumerable<Button> Buttons(Dialog top) => Live<Button>(top).Concat(Live<Button>(null).Where(x =>
+	// The Buttons of the top dialog, and any Button of the screen that the tap at its centre reaches.
+	static IEnumerable<Button> Buttons(Dialog top) => (top != null ? Live<Button>(top) : new List<Button>()).Concat(Live<Button>(null).Where(x =>
 		Engine.HitTest(RectTransformUtility.WorldToScreenPoint(null, x.transform.position)) is GameObject g && Under(g.transform, x.transform)));
 
 	static void Cell(int n)

@@ -5,17 +5,15 @@ namespace Android
 {
     public static class AnalyticsHelper
     {
-        public static string getTestUserGroup(string testId) => null;
         public static void sendEvents(string category, string action, string label) =>
             Console.WriteLine("[analytics] " + category + "," + action + "," + label);
         public static void sendRealTimeEvents(string category, string action, string label) =>
             Console.WriteLine("[analytics] realtime " + category + "," + action + "," + label);
     }
 
+    // Bound by PlatformUtils' static constructor (a missing class would leave AppEventsUtil unbound); no member is called.
     public static class FirebaseAnalyticsHelper
     {
-        public static void sendEvent(string eventName, string paramsJson) =>
-            Console.WriteLine("[firebase] " + eventName + " " + paramsJson);
     }
 
     public static class AppEventsUtil

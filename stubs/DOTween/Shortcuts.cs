@@ -181,11 +181,6 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
-        {
-            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
-        }
-
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
             return Fade(target, () => target.color, c => target.color = c, endValue, duration);

@@ -1,13 +1,11 @@
-// Stand-in for the Facebook SDK: FB.Init adds the platform loader, whose platform object becomes the SDK's; app events print a line.
+// Stand-in for the Facebook SDK: FB.Init adds the platform loader, whose platform object becomes the SDK's; ActivateApp prints a line.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
 
     public static class FB
     {
@@ -18,7 +16,7 @@ namespace Facebook.Unity
         // False again once the plugin object is gone (a new engine boot).
         public static bool IsInitialized => facebook != null && platformObject != null;
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete)
         {
             if (IsInitialized)
             {
@@ -27,7 +25,6 @@ namespace Facebook.Unity
             }
             FB.onInitComplete = onInitComplete;
             string loader = Application.platform == RuntimePlatform.Android ? "Facebook.Unity.Mobile.Android.AndroidFacebookLoader"
-                : Application.platform == RuntimePlatform.IPhonePlayer ? "Facebook.Unity.Mobile.IOS.IOSFacebookLoader"
                 : "Facebook.Unity.Canvas.CanvasFacebookLoader";
             // The loaders are internal to the game, so they are found by name.
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(loader)).FirstOrDefault(t => t != null);
@@ -37,10 +34,6 @@ namespace Facebook.Unity
         }
 
         public static void ActivateApp() => Console.WriteLine("[facebook] app activated" + Via());
-
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) =>
-            Console.WriteLine("[facebook] app event " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value : "")
-                + (parameters == null ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}") + Via());
 
         static string Via() => IsInitialized ? " (" + facebook.GetType().Name + ")" : " (not initialised)";
 
@@ -76,10 +69,10 @@ namespace Facebook.Unity
         protected virtual void OnAwake() { }
     }
 
-    // Adds the SDK's components to one kept object.
+    // Adds the SDK's components to one kept object (the loaders ask only for AddNew).
     public static class ComponentFactory
     {
-        public enum IfNotExist { AddNew, ReturnNull }
+        public enum IfNotExist { AddNew }
 
         static GameObject host;
 
@@ -96,10 +89,10 @@ namespace Facebook.Unity
             }
         }
 
-        public static T GetComponent<T>(IfNotExist ifNotExist = IfNotExist.AddNew) where T : MonoBehaviour
+        public static T GetComponent<T>(IfNotExist ifNotExist) where T : MonoBehaviour
         {
             T component = Host.GetComponent<T>();
-            if (component == null && ifNotExist == IfNotExist.AddNew)
+            if (component == null)
                 component = Host.AddComponent<T>();
             return component;
         }

@@ -12,8 +12,6 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         bool playing;
         double endsAt;
@@ -81,6 +79,5 @@ namespace UnityEngine.Video
                 Tick(from);
             });
         }
-        public void Stop() { isPlaying = false; isPrepared = false; }
     }
 }

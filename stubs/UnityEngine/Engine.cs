@@ -234,21 +234,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float waitTime;
-        double until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0) until = Engine.unscaledTime + waitTime;
-                if (Engine.unscaledTime + 1e-6 >= until) { until = -1; return false; }
-                return true;
-            }
-        }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -314,7 +299,7 @@ namespace UnityEngine
         public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = Math.Max(0f, value); }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
     public struct Touch
     {
         public int fingerId { get; set; }
@@ -324,7 +309,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     // Input as injected by the harness; every injection applies from the next Engine.Step.
     public static class Input

@@ -11,12 +11,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        internal readonly Type[] types;
-        public RequireComponent(Type t) { types = new[] { t }; }
-        public RequireComponent(Type t0, Type t1) { types = new[] { t0, t1 }; }
+        internal readonly Type type;
+        public RequireComponent(Type t) { type = t; }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Object
     {
@@ -46,7 +43,6 @@ namespace UnityEngine
             if (go == null) return;
             go.transform.root.gameObject.persistent = true;
         }
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -105,7 +101,6 @@ namespace UnityEngine
             bool now = activeInHierarchy;
             if (was != now && IsLive) { if (now) Lifecycle.Activate(this); else Lifecycle.Deactivate(this); }
         }
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -120,8 +115,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in rc.types)
-                    if (GetComponent(rt) == null) AddComponentRaw(rt);
+                if (GetComponent(rc.type) == null) AddComponentRaw(rc.type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectField = this;
             components.Add(c);
@@ -135,7 +129,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -148,20 +141,8 @@ namespace UnityEngine
             foreach (var c in go.components) if (!c.destroyed && c is T t) list.Add(t);
             foreach (var ch in go.transform.children.ToArray()) Collect(ch.gameObject, inactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        // A method with no receiver is logged as an error.
+        public void SendMessage(string methodName, object value)
         {
             bool any = false;
             foreach (var c in components.ToArray())
@@ -179,7 +160,7 @@ namespace UnityEngine
                     break;
                 }
             }
-            if (!any && options == SendMessageOptions.RequireReceiver)
+            if (!any)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -211,15 +192,9 @@ namespace UnityEngine
         public GameObject gameObject => gameObjectField;
         public Transform transform => gameObjectField?.transform;
         public override string name { get => gameObjectField?.name; set { if (gameObjectField != null) gameObjectField.name = value; } }
-        public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -241,7 +216,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, startQueued;
+        internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -255,7 +230,6 @@ namespace UnityEngine
             co.Advance();   // runs up to the first yield now, as the engine does
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) co.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
     }
 

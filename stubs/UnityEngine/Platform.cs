@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (headless): Application, Debug, PlayerPrefs, JsonUtility, WWW, Android Java binding, Handheld, Assert.
+// Stand-in for the Unity engine (headless): Application, Debug, PlayerPrefs, JsonUtility, WWW, Android Java binding, Handheld.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { Android = 11 }
 
     public static class Application
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild => false;
         public static void Log(object message) => Engine.Log(message?.ToString() ?? "Null");
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Engine.Log("Warning: " + message);
         public static void LogError(object message) => Engine.Log("Error: " + message);
     }
@@ -169,67 +168,36 @@ namespace UnityEngine
         public static bool debug { get; set; }
     }
 
-    // Calls public methods by name and argument count; non-primitive results come back wrapped.
-    public class AndroidJavaObject
-    {
-        internal object instance;
-        internal Type type;
-        internal AndroidJavaObject(object instance) { this.instance = instance; type = instance?.GetType(); }
-
-        public void Call(string methodName, params object[] args) => Invoke(instance, methodName, args, typeof(void));
-        public T Call<T>(string methodName, params object[] args) => (T)Invoke(instance, methodName, args, typeof(T));
-        public void CallStatic(string methodName, params object[] args) => Invoke(null, methodName, args, typeof(void));
-        public T CallStatic<T>(string methodName, params object[] args) => (T)Invoke(null, methodName, args, typeof(T));
-        public T GetStatic<T>(string fieldName)
-        {
-            const BindingFlags S = BindingFlags.Public | BindingFlags.Static;
-            var f = type.GetField(fieldName, S);
-            var p = f == null ? type.GetProperty(fieldName, S) ?? throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName) : null;
-            return (T)Wrap(f != null ? f.GetValue(null) : p.GetValue(null), typeof(T));
-        }
-
-        object Invoke(object target, string name, object[] args, Type ret)
-        {
-            args ??= new object[0];
-            var flags = BindingFlags.Public | (target == null ? BindingFlags.Static : BindingFlags.Instance);
-            var m = type.GetMethods(flags).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length)
-                ?? throw new AndroidJavaException("java.lang.NoSuchMethodError: no method with name='" + name + "' in class " + type.Name);
-            var ps = m.GetParameters();
-            var conv = new object[args.Length];
-            for (int i = 0; i < args.Length; i++)
-            {
-                object a = args[i] is AndroidJavaObject j ? j.instance : args[i];
-                conv[i] = a == null || ps[i].ParameterType.IsInstanceOfType(a) ? a : Convert.ChangeType(a, ps[i].ParameterType);
-            }
-            try { return Wrap(m.Invoke(target, conv), ret); }
-            catch (TargetInvocationException e) when (e.InnerException != null) { throw e.InnerException; }
-        }
-        static object Wrap(object r, Type ret)
-        {
-            if (ret == typeof(void) || r == null) return null;
-            if (ret == typeof(AndroidJavaObject)) return r as AndroidJavaObject ?? new AndroidJavaObject(r);
-            return ret.IsInstanceOfType(r) ? r : Convert.ChangeType(r, ret);
-        }
-    }
-
     // "com.x.y.Name" -> the public static class Android.Name of the stand-ins; none -> ClassNotFoundException.
-    public class AndroidJavaClass : AndroidJavaObject
+    // CallStatic calls its public static method by name and argument count.
+    public class AndroidJavaClass
     {
-        public AndroidJavaClass(string className) : base(null)
+        readonly Type type;
+
+        public AndroidJavaClass(string className)
         {
             string last = className.Substring(className.LastIndexOfAny(new[] { '.', '$' }) + 1);
             type = typeof(AndroidJavaClass).Assembly.GetTypes().FirstOrDefault(t => t.Namespace == "Android" && t.Name == last && t.IsPublic)
                 ?? throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
         }
-    }
-}
 
-namespace UnityEngine.Assertions
-{
-    // As in a player build: a failed assertion is logged, not thrown.
-    public static class Assert
-    {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Debug.LogError("Assertion failed. " + message); }
-        public static void IsNotNull(object value, string message = null) => IsTrue(value is Object o ? o != null : value != null, message);
+        public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args, typeof(void));
+        public T CallStatic<T>(string methodName, params object[] args) => (T)Invoke(methodName, args, typeof(T));
+
+        object Invoke(string name, object[] args, Type ret)
+        {
+            args ??= new object[0];
+            var m = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length)
+                ?? throw new AndroidJavaException("java.lang.NoSuchMethodError: no method with name='" + name + "' in class " + type.Name);
+            var ps = m.GetParameters();
+            var conv = new object[args.Length];
+            for (int i = 0; i < args.Length; i++)
+                conv[i] = args[i] == null || ps[i].ParameterType.IsInstanceOfType(args[i]) ? args[i] : Convert.ChangeType(args[i], ps[i].ParameterType);
+            object r;
+            try { r = m.Invoke(null, conv); }
+            catch (TargetInvocationException e) when (e.InnerException != null) { throw e.InnerException; }
+            if (ret == typeof(void) || r == null) return null;
+            return ret.IsInstanceOfType(r) ? r : Convert.ChangeType(r, ret);
+        }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (headless): Transform and RectTransform in 2D (world = parent's point of the local one).
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +14,6 @@ namespace UnityEngine
         internal Transform() { }
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
@@ -104,12 +101,6 @@ namespace UnityEngine
             return cur;
         }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
-        public void SetSiblingIndex(int i)
-        {
-            if (parentField == null) return;
-            var l = parentField.children; l.Remove(this); l.Insert(Math.Max(0, Math.Min(i, l.Count)), this);
-        }
-        public void SetAsLastSibling() { if (parentField != null) SetSiblingIndex(parentField.children.Count); }
 
         internal void CopyFrom(Transform o)
         {

@@ -86,9 +86,6 @@ namespace UnityEngine
         public Rect rect { get; private set; } = new Rect(0, 0, 2, 2);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
     }
-
-    public class Font : Object { }
-    public class Material : Object { }
 }
 
 namespace UnityEngine.Events
@@ -126,7 +123,6 @@ namespace UnityEngine.Events
             { target = map.TryGetValue(p.target, out var t) ? (Object)t : p.target, method = p.method, arg = p.arg }).ToList();
             return e;
         }
-        public int GetPersistentEventCount() => persistent.Count;
         public void RemoveAllListeners() => listeners.Clear();
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
         protected void Remove(Delegate d) { int i = listeners.FindLastIndex(x => x.Equals(d)); if (i >= 0) listeners.RemoveAt(i); }
@@ -171,10 +167,7 @@ namespace UnityEngine.EventSystems
         public bool dragging { get; set; }
     }
 
-    public class EventSystem : Behaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class EventSystem : Behaviour { }
 
     // The harness' clicks (Engine.Click / Engine.HitTest).
     internal static class Pointer
@@ -204,7 +197,7 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
-        // Topmost active Graphic with raycastTarget whose rect holds the point: a root Canvas' sorting layer
+        // Topmost active Graphic with raycastTarget whose rect holds the point, inside every enabled Mask above it: a root Canvas' sorting layer
         // (any layer above "Default") and sortingOrder first, then draw order (later roots, siblings, children on top).
         internal static GameObject HitTest(Vector2 screenPoint)
         {
@@ -221,7 +214,9 @@ namespace UnityEngine.EventSystems
             if (go.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts)) return;
             var gr = go.GetComponent<Graphic>();
             var rt = (RectTransform)go.transform;
-            if (gr != null && gr.enabled && gr.raycastTarget && order >= bestOrder && rt.lossyScale.x != 0 && rt.lossyScale.y != 0 && rt.rect.Contains((Vector2)rt.InverseTransformPoint(world)))
+            bool inside = rt.rect.Contains((Vector2)rt.InverseTransformPoint(world));
+            if (!inside && go.GetComponent<Mask>() is Mask m && m.enabled) return;
+            if (gr != null && gr.enabled && gr.raycastTarget && order >= bestOrder && rt.lossyScale.x != 0 && rt.lossyScale.y != 0 && inside)
             { best = go; bestOrder = order; }
             foreach (var ch in go.transform.children.ToArray()) Walk(ch.gameObject, order, world, ref best, ref bestOrder);
         }
@@ -272,9 +267,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
-        public RectTransform content { get; set; }
         public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; } = 1f;
     }
 
     public class CanvasScaler : MonoBehaviour

@@ -175,9 +175,11 @@ public abstract class GameTest : IDisposable
 		return RectTransformUtility.WorldToScreenPoint(null, rt.TransformPoint(local));
 	}
 
+	// A tap that reaches the picture, as the player's: nothing else lies over it there.
 	protected static void Tap(bool top, Vector2 local, float seconds = 0.5f)
 	{
 		Vector2 screen = ToScreen(Picture(top), local);
+		Assert.True(Under(Engine.HitTest(screen)?.transform, Picture(top).transform), "the tap is blocked");
 		Picture(top).OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
 		Run(seconds);
 	}

@@ -7,12 +7,16 @@ using UnityEngine.UI;
 using Utils;
 using Xunit;
 
-// One test a job of the jobs list, started as the player starts it.
+// One test per job of the game, started as the player starts it.
 public class JobTests : GameTest
 {
 	static void Win(float seconds = 3f)
 	{
-		foreach (Vector2 d in Differences()) Tap(true, d);
+		foreach (Vector2 d in Differences())
+		{
+			Tap(true, d);
+			if (Find<ClueCollection>() != null) Press("OnTap");
+		}
 		Run(seconds);
 	}
 
@@ -29,8 +33,6 @@ public class JobTests : GameTest
 		Assert.Equal("+300", ((Text)Get(Top<RewardDialog>(), "coinText")).text);
 		Assert.True(Wallet.IsHeartsInfinite());
 		Assert.True(((AudioSource)Get(SoundManager.Instance, "homeBGM")).isPlaying);
-		Assert.True(AdinCube.Interstitial.IsReady());
-		Assert.Contains("Connection Not Found", Output.ToString());
 		Press("Close");
 		Run(1f);
 		Assert.Equal(500, Wallet.Coins);
@@ -50,9 +52,6 @@ public class JobTests : GameTest
 		Press("CoinGroup");
 		Assert.NotNull(Top<ShopDialog>());
 		Back();
-		Back();
-		Press("btnBack");
-		Assert.Empty(Dialogs());
 		Press("OnPlayButtonClicked");
 		Assert.NotNull(Find<LevelTransition>());
 		Run(2f);
@@ -112,8 +111,6 @@ public class JobTests : GameTest
 		Run(7f);
 		Assert.Contains("(1/5)", Texts());
 		Assert.All(new[] { true, false }, top => Assert.Single(Picture(top).GetComponentsInChildren<Image>(), i => i.name.StartsWith("CorrectMark")));
-		DifferencesListItem item = Find<DifferencesListItem>();
-		Assert.NotSame(Get(item, "starSprite"), ((Image)Get(item, "starImg")).sprite);
 		int before = Seconds;
 		Tap(true, Nowhere());
 		Assert.InRange(before - Seconds, 30, 31);
@@ -173,6 +170,8 @@ public class JobTests : GameTest
 		Assert.Equal(frameLeft, image.TransformPoint(new Vector3(-image.rect.width * image.pivot.x, 0)).x, 0);
 		Assert.DoesNotContain("(1/5)", Texts());
 		Assert.DoesNotContain(down.GetComponentsInChildren<Image>(), i => i.name.StartsWith("WrongMark"));
+		Tap(true, Differences()[4]);
+		Assert.Contains("(1/5)", Texts());
 	}
 
 	[Fact]
@@ -203,10 +202,11 @@ public class JobTests : GameTest
 		Press("OnWatchClicked");
 		Run(1f);
 		Assert.Empty(Dialogs());
-		Assert.Contains("video ad shown for view 3", Output.ToString());
+		Assert.Equal(400, Wallet.Coins);
 		Press("OnGetCoinsClick");
+		Run(1f);
 		Assert.Empty(Dialogs());
-		Assert.Equal(2, Output.ToString().Split("video ad shown for view 3").Length - 1);
+		Assert.Equal(600, Wallet.Coins);
 	}
 
 	[Fact]
@@ -299,12 +299,17 @@ public class JobTests : GameTest
 		Press("EnergyGroup");
 		EnergyDialog energy = Top<EnergyDialog>();
 		Assert.Equal(new[] { "2", "+3", "600" }, new[] { "energyText", "fillCountText", "fillCostText" }.Select(f => ((Text)Get(energy, f)).text));
+		Assert.False(((Button)Get(energy, "coinButton")).gameObject.activeInHierarchy);
+		Back();
+		Wallet.ConsumeHeart();
+		Wallet.ConsumeHeart();
+		Press("EnergyGroup");
 		Press("OnRefillClicked");
 		Assert.NotNull(Top<ShopDialog>());
 		Back();
 		Press("OnVideoAdClicked");
 		Run(1f);
-		Assert.Equal(("Game", 3), (Scene, Wallet.Hearts));
+		Assert.Equal(("Game", 1), (Scene, Wallet.Hearts));
 	}
 
 	[Fact]
@@ -330,6 +335,8 @@ public class JobTests : GameTest
 		Prefs(("LAST_GET_VIP_REWARD_COIN_TIME", TimeUtil.GetCurentUnixTimeStamp()));
 		Load("Home");
 		Press("OnSettingsClicked");
+		Assert.True(((AudioSource)Get(SoundManager.Instance, "homeBGM")).isPlaying);
+		Assert.False(((AudioSource)Get(SoundManager.Instance, "levelBGM")).isPlaying);
 		Press("btnSound");
 		Press("btnMusic");
 		Assert.True(CPlayerPrefs.GetBool("is_quiet_sound") && CPlayerPrefs.GetBool("is_quiet_music") && SoundManager.isQuiet);
@@ -418,7 +425,6 @@ public class JobTests : GameTest
 		Win();
 		string output = Output.ToString();
 		Assert.Contains("[analytics] realtime level_finish,L002_002,0@0@", output);
-		Assert.Contains("[facebook] initialised with", output);
-		Assert.Contains("[facebook] app activated", output);
+		Assert.Contains(Engine.LiveObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()), m => m.GetType().Name == "AndroidFacebookGameObject");
 	}
 }

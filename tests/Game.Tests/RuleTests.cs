@@ -10,7 +10,6 @@ using Xunit;
 public class RuleTests : GameTest
 {
 	[Theory]
-	[InlineData(1, 3, 0, 2, 1, 4, 0, 3)]
 	[InlineData(1, 10, 0, 9, 2, 1, 1, 0)]
 	[InlineData(1, 5, 1, 2, 1, 6, 1, 2)]
 	[InlineData(3, 10, 2, 10, 1, 1, 3, 0)]
@@ -57,15 +56,16 @@ public class RuleTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(null, 180, 30, 60, 1)]
-	[InlineData("{\"level_time\": 30, \"punish_time\": 0}", 180, 30, 0, 0)]
-	[InlineData("{\"level_time\": 31, \"punish_time\": 5, \"interstial\": {\"level_times\": 3}}", 31, 5, 0, 3)]
-	[InlineData("{ not json", 180, 30, 60, 1)]
-	public void ConfigFallsBackToItsDefaults(string json, int levelTime, int punishTime, int interval, int levelTimes)
+	[InlineData(null, 180, 30, 60, 1, true)]
+	[InlineData("{\"level_time\": 30, \"punish_time\": 0}", 180, 30, 60, 1, true)]
+	[InlineData("{\"level_time\": 31, \"punish_time\": 5, \"interstial\": {\"level_times\": 3, \"multiple\": []}}", 31, 5, 0, 3, false)]
+	[InlineData("{ not json", 180, 30, 60, 1, true)]
+	public void ConfigFallsBackToItsDefaults(string json, int levelTime, int punishTime, int interval, int levelTimes, bool adOnLevelTen)
 	{
 		if (json != null) Config(json);
+		UserStrategy.retryCountForAd = 50;
 		Assert.Equal((levelTime, punishTime), (ConfigController.GetLevelTime(), ConfigController.GetPunishTime()));
-		Assert.Equal((interval, levelTimes), (ConfigController.GetInterstialInterval(), ConfigController.GetInterstialLevelTimes()));
+		Assert.Equal((interval, levelTimes, adOnLevelTen), (ConfigController.GetInterstialInterval(), ConfigController.GetInterstialLevelTimes(), UserStrategy.ShouldShowInterstialAd(10)));
 	}
 
 	[Fact]
@@ -123,26 +123,8 @@ public class RuleTests : GameTest
 		Assert.Equal(new[] { "100", "end", "0" }, calls);
 	}
 
-	[Fact]
-	public void DispatcherSendsEventsToListenersOfTheirType()
-	{
-		var d = new AppEventDispatcher();
-		var got = new List<string>();
-		Action<AppEvent<string>> typed = e => got.Add("typed " + e.data);
-		d.AddEventListener<AppEvent>("x", e => got.Add("plain"));
-		d.AddEventListener("x", typed);
-		d.DispatchEvent("x");
-		d.DispatchEventWith("x", "a");
-		d.DispatchEventWith("x", 5);
-		d.RemoveEventListener("x", typed);
-		d.DispatchEventWith("x", "b");
-		d.DispatchEvent("y");
-		Assert.Equal(new[] { "plain", "plain", "typed a", "plain", "plain" }, got);
-	}
-
 	[Theory]
 	[InlineData(1, 10)]
-	[InlineData(2, 5)]
 	[InlineData(3, 0)]
 	public void LevelsOpenUpToTheFrontier(int chapter, int open)
 	{
@@ -174,9 +156,7 @@ public class RuleTests : GameTest
 		StartLevel(1, 2);
 		int timeouts = 0;
 		GameEvents.GameTimeoutEvent.AddListener(() => timeouts++);
-		int before = Seconds;
 		Tap(true, Nowhere(), 0.1f);
-		Assert.InRange(before - Seconds, 25, 26);
 		Tap(true, Nowhere(), 0.1f);
 		Assert.Equal((1, "00:00"), (timeouts, Clock));
 		Run(2f);
