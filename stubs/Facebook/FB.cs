@@ -24,9 +24,8 @@ namespace Facebook.Unity
                 return;
             }
             FB.onInitComplete = onInitComplete;
-            string loader = Application.platform == RuntimePlatform.Android ? "Facebook.Unity.Mobile.Android.AndroidFacebookLoader"
-                : "Facebook.Unity.Canvas.CanvasFacebookLoader";
-            // The loaders are internal to the game, so they are found by name.
+            // The platform is always Android; the game's loader is internal to it, so it is found by name.
+            const string loader = "Facebook.Unity.Mobile.Android.AndroidFacebookLoader";
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(loader)).FirstOrDefault(t => t != null);
             if (type == null)
                 throw new InvalidOperationException("Facebook loader not found: " + loader);
