@@ -112,9 +112,10 @@ static class Program
 		Console.WriteLine($"no button or handler {name} on {(top != null ? top.name : "the screen")}");
 	}
 
-	// The Buttons of the top dialog, and any Button of the screen that the tap at its centre reaches.
+	// The Buttons of the top dialog, and any Button of the screen that a tap reaches at its centre or at the centre of one of its quarters.
 	static IEnumerable<Button> Buttons(Dialog top) => (top != null ? Live<Button>(top) : new List<Button>()).Concat(Live<Button>(null).Where(x =>
-		Engine.HitTest(RectTransformUtility.WorldToScreenPoint(null, x.transform.position)) is GameObject g && Under(g.transform, x.transform)));
+		x.transform is RectTransform rt && new[] { new Vector2(0.5f, 0.5f), new Vector2(0.25f, 0.25f), new Vector2(0.75f, 0.25f), new Vector2(0.25f, 0.75f), new Vector2(0.75f, 0.75f) }.Any(f =>
+			Engine.HitTest(RectTransformUtility.WorldToScreenPoint(null, rt.TransformPoint(new Vector2(rt.rect.x, rt.rect.y) + Vector2.Scale(f, rt.rect.size)))) is GameObject g && Under(g.transform, x.transform))));
 
 	static void Cell(int n)
 	{
