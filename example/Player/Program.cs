@@ -193,8 +193,7 @@ static class Program
 		WalletManager w = WalletManager.Instance;
 		Console.WriteLine($"coins: {w.Coins}  hearts: {(w.IsHeartsInfinite() ? "infinite" : w.Hearts.ToString())}");
 		// What Engine.Click would click: an enabled, interactable Button under no CanvasGroup that blocks it.
-		bool Blocked(Transform t) => t != null && (t.GetComponents<CanvasGroup>().Any(g => g.enabled && (!g.interactable || !g.blocksRaycasts)) || Blocked(t.parent));
-		IEnumerable<Button> live = Buttons(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Blocked(b.transform));
+		IEnumerable<Button> live = Buttons(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Engine.Blocked(b.transform));
 		Console.WriteLine("buttons: " + string.Join(", ", live.Select(b => b.name).Distinct()));
 	}
 

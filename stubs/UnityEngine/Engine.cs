@@ -189,6 +189,8 @@ namespace UnityEngine
         // Clicks a Button (if interactable) or the IPointerClickHandlers on the object.
         public static bool Click(GameObject go, Vector2? screenPoint = null) => UnityEngine.EventSystems.Pointer.Click(go, screenPoint);
         public static GameObject HitTest(Vector2 screenPoint) => UnityEngine.EventSystems.Pointer.HitTest(screenPoint);
+        // True when a CanvasGroup on t or above it keeps clicks from it.
+        public static bool Blocked(Transform t) => UnityEngine.EventSystems.Pointer.Blocked(t);
     }
 
     // Awake/OnEnable/OnDisable when objects become (in)active.

@@ -172,7 +172,7 @@ namespace UnityEngine.EventSystems
     // The harness' clicks (Engine.Click / Engine.HitTest).
     internal static class Pointer
     {
-        static bool Blocked(Transform t)
+        internal static bool Blocked(Transform t)
         {
             for (; t != null; t = t.parent)
                 foreach (var g in t.GetComponents<CanvasGroup>())
