@@ -392,7 +392,7 @@ public partial class BottomBar : MonoBehaviour
                 .Append(moreTime.transform.DOLocalRotate(
                     new Vector3(0, 0, -24), 0.14f, RotateMode.Fast))
                 .Append(moreTime.transform.DOLocalRotate(
-                    new Vector3(0, 0, TIME_LEFT_TO_WARNING), 0.14f, RotateMode.Fast))
+                    new Vector3(0, 0, 20), 0.14f, RotateMode.Fast))
                 .Append(moreTime.transform.DOLocalRotate(
                     new Vector3(0, 0, -18), 0.14f, RotateMode.Fast))
                 .Append(moreTime.transform.DOLocalRotate(

@@ -124,17 +124,14 @@ public static class CPlayerPrefs
 
     public static bool IsChallengeNewChange()
     {
-        // An absent key reads as 1, so a fresh install sees the badge until marked read twice with
-        // CHALLENGE_VERSION 3.
+        // An absent key reads as 1, so a fresh install sees the badge until it is marked read.
         int readVersion = PlayerPrefs.GetInt("challenge_new_badge", 1);
         return readVersion < CHALLENGE_VERSION;
     }
 
     public static void SetChallengeNewChangeRead()
     {
-        int readVersion = PlayerPrefs.GetInt("challenge_new_badge", 1);
-        // Each call bumps the read version by one rather than setting it to CHALLENGE_VERSION.
-        PlayerPrefs.SetInt("challenge_new_badge", readVersion + 1);
+        PlayerPrefs.SetInt("challenge_new_badge", CHALLENGE_VERSION);
         PlayerPrefs.Save();
     }
 

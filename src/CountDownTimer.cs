@@ -10,8 +10,9 @@ public class CountDownTimer {
 	{
 		TargetTimestamp = TimeUtil.GetCurentUnixTimeStamp () + seconds;
         Callback = callback;
-		// Starting one above the total means the first notify always fires.
-		calledSeconds = seconds + 1;
+		// Starting one above the total (or above 0 for a time already past) means the first notify
+		// always fires.
+		calledSeconds = Math.Max(seconds, 0) + 1;
 	}
 
 	public int TargetTimestamp {
@@ -30,8 +31,8 @@ public class CountDownTimer {
     {
         int leftSecs = TargetTimestamp - TimeUtil.GetCurentUnixTimeStamp();
         // Fires only when the seconds left have dropped since the last call, so repeated polls
-        // within the same second do nothing.
-        if (leftSecs < calledSeconds)
+        // within the same second do nothing, and nothing fires once 0 has been reported.
+        if (leftSecs < calledSeconds && calledSeconds > 0)
         {
             calledSeconds = leftSecs;
             if (calledSeconds < 0)

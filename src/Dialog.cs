@@ -355,9 +355,8 @@ public partial class CaseInfoDialog : Dialog<CaseInfoDialogContext>
 				}
 			}
 		}
-		// When every slot, or all but one, is filled, the remaining slot keeps its previous sprite
-		// and is not given the empty placeholder.
-		if (num >= cluesImages.Length - 1)
+		// When every slot is filled there is no slot left for the empty placeholder.
+		if (num >= cluesImages.Length)
 		{
 			return;
 		}
@@ -523,7 +522,7 @@ public partial class EnergyDialog : Dialog
 			{
 				buttonsGroup.gameObject.SetActive(true);
 			}
-			else if (WalletManager.Instance.Hearts < 5)
+			else if (WalletManager.Instance.Hearts >= 5)
 			{
 				buttonsGroup.gameObject.SetActive(false);
 				SetHeightOnLivesIsFull();

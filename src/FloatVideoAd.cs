@@ -130,6 +130,8 @@ public partial class FloatVideoAd : MonoBehaviour {
     private void OnDestroy () {
         videoPlayer.prepareCompleted -= OnVideoPrepared;
         videoPlayer.loopPointReached -= OnEndReached;
+        // The render texture made in LoadVideoOnPlayer goes with the ad.
+        Destroy(videoPlayer.targetTexture);
     }
 
     void OnDownloadCompleted (bool isDownload) {

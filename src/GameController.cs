@@ -418,7 +418,7 @@ public partial class GameController : BaseController
         this.bottomBar.OnFail();
         float num = 2.3f;
         // The time-out offer is shown at most once per level, and only when the wallet holds at
-        // least 200 coins. Any other fail goes straight to the failure dialog.
+        // least 200 coins. Any other fail opens the failure dialog after 2.3 s.
         if (!this.timeOutHasShown && WalletManager.Instance.Coins >= 200)
         {
             this.timeOutHasShown = true;
@@ -438,10 +438,13 @@ public partial class GameController : BaseController
                     AppRewardAd.Hint.ShowAd();
                 }, this);
             }
-            DialogUtil.ShowDialogWithContext<FailureDialogContext>("FailureDialog", new FailureDialogContext
+            Timer.Schedule(num, delegate ()
             {
-                StoryId = this.chapterInfo.StoryId
-            });
+                DialogUtil.ShowDialogWithContext<FailureDialogContext>("FailureDialog", new FailureDialogContext
+                {
+                    StoryId = this.chapterInfo.StoryId
+                });
+            }, this);
         }
         string paramAfter = string.Format("{0}@{1}", this.wrongCount, this.watchHintAdCount.ToString());
         // This assumes ten levels per chapter; chapter 2 level 3 reports as L013.

@@ -10,6 +10,8 @@ public partial class LevelTransition : MonoBehaviour
     [SerializeField] private Image progress;
     // Units per second the strip sweeps across the bar.
     [SerializeField] private float speed = 600f;
+    // Seconds the screen stays up before the fade-out may begin.
+    [SerializeField] private float minShowTime = 1f;
 
     private float transitionStartTime;
     private float progressBarWidth;
@@ -60,9 +62,8 @@ public partial class LevelTransition : MonoBehaviour
     }
 
     public void PlayGoneAnim(System.Action onComplete) {
-        // This is the time elapsed since Start; the fade-out waits that same length again before
-        // it begins.
-        float remainTime = Time.realtimeSinceStartup - transitionStartTime;
+        // What is left of minShowTime since Start; the fade-out waits that long before it begins.
+        float remainTime = minShowTime - (Time.realtimeSinceStartup - transitionStartTime);
         var duration = 0.5f;
         if(remainTime > 0) {
             Timer.Schedule(remainTime, () => {
@@ -82,7 +83,7 @@ public partial class LevelTransition : MonoBehaviour
                 );
             }, this);
         } else {
-            // Same sequence as above, run at once when no time has elapsed.
+            // Same sequence as above, run at once when minShowTime has passed.
             DOTween.Sequence()
                 .Append(title.DOFade(0f, duration))
                 .Join(title.GetComponent<RectTransform>().DOAnchorPosX(1100f, duration / 1.5f, false).SetEase(Ease.InOutFlash))

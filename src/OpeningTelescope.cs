@@ -32,10 +32,8 @@ public partial class OpeningTelescope : MonoBehaviour
             .Append(telescope.DOScale(targetScale, 0.65f).SetEase(Ease.InCirc))
             .AppendInterval(0.5f)
             .OnComplete(() => {
-                // Without a callback the telescope is never destroyed and stays on screen after
-                // zooming.
+                Destroy(gameObject);
                 if(onComplete != null) {
-                    Destroy(gameObject);
                     onComplete();
                 }
             });

@@ -285,6 +285,7 @@ public partial class PictureArea : MonoBehaviour, IPointerClickHandler
 
     void HandleImageScaleChange(float scale)
     {
+        this.scale = scale;
         rawImage.rectTransform.localScale = scale * Vector3.one;
     }
 

@@ -79,9 +79,6 @@ public partial class RateUsDialog : Dialog
     {
         number = 5;
         PlayedAnim();
-        // Only five stars switches to the five-star panel; lower ratings keep the four-star panel.
-        fivePanel.SetActive(true);
-        fourPanel.SetActive(false);
         lastNumber = 5;
     }
 
@@ -100,6 +97,10 @@ public partial class RateUsDialog : Dialog
             s1.Join(rectButtons.DOAnchorPosY(rectButtons.anchoredPosition.y + 157.5f + 100f, 0.2f));
             anim = true;
         }
+
+        // Five stars shows the five-star panel; a lower rating shows the four-star panel.
+        fivePanel.SetActive(number == 5);
+        fourPanel.SetActive(number < 5);
 
         for (int i = 0; i < number; i++)
         {

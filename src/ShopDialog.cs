@@ -45,7 +45,7 @@ public partial class ShopDialog : Dialog
         {
             InitScrollView();
         }
-        content.gameObject.SetActive(false);
+        content.gameObject.SetActive(true);
     }
 
     protected override bool ShouldPauseGame()
@@ -167,7 +167,8 @@ public partial class ShopDialog : Dialog
         removeAdCell.gameObject.SetActive(false);
 
         content.sizeDelta = new Vector2(0, content.sizeDelta.y - moveHeight);
-        // Same layout change as InitScrollView, but the items slide up over 1 second.
-        costGroup.DOAnchorPos(new Vector2(0, costGroup.anchoredPosition.y + moveHeight), 1f);
+        // Same layout change as InitScrollView, but the items slide up over 1 second, in unscaled
+        // time, as the shop stops game time.
+        costGroup.DOAnchorPos(new Vector2(0, costGroup.anchoredPosition.y + moveHeight), 1f).SetUpdate(true);
     }
 }

@@ -57,8 +57,8 @@ public partial class UnlockHintDialog : Dialog<UnlockHintDialogContext>
                 Interstitial.Show();
             }
 
-            // Passes a negative amount to ConsumeCoins.
-            WalletManager.Instance.ConsumeCoins(-300);
+            // Too few coins: the shop opens and nothing is spent.
+            DialogUtil.ShowDialog("ShopDialog");
         }
     }
 

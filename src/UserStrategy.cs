@@ -275,9 +275,8 @@ public class UserStrategy
     {
         int endTime = GetInfiniteLifeEndTime();
         int curTime = Utils.TimeUtil.GetCurentUnixTimeStamp();
-        // Also requires no more than 10 minutes left. A window stacked beyond that, or a future
-        // timestamp from a clock change, counts as not infinite.
-        return endTime > curTime && (endTime - curTime <= INFINITE_LIFE_TIME);
+        // A window stacked by AddInfiniteLifeEndTime may hold more than 10 minutes.
+        return endTime > curTime;
     }
 
     public static bool IsShowFloatAd()

@@ -136,8 +136,8 @@ public partial class WinDialog : Dialog<WinDialogContext>
 
     private void ShowRewardButton()
     {
-        // The reward group is hidden and faded out here; PlayFadeAndScaleAnim fades it back in.
-        rewardGroup.gameObject.SetActive(false);
+        // The reward group is shown but faded out here; PlayFadeAndScaleAnim fades it back in.
+        rewardGroup.gameObject.SetActive(true);
         rewardGroup.alpha = 0;
 
         if (AppRewardAd.Double.IsLoadedWhenShow())

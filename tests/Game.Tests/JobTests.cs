@@ -52,9 +52,11 @@ public class JobTests : GameTest
 		Press("CoinGroup");
 		Assert.NotNull(Top<ShopDialog>());
 		Back();
-		Press("OnPlayButtonClicked");
+		Press("OnPlayButtonClicked", seconds: 0.1f);
 		Assert.NotNull(Find<LevelTransition>());
-		Run(2f);
+		Engine.Step(3f);
+		Run(1f);
+		Assert.Null(Find<LevelTransition>());
 		Assert.Equal(("Game", 2), (Scene, Levels.CurrentLevel));
 		Load("Home");
 		Back();
@@ -165,6 +167,10 @@ public class JobTests : GameTest
 		Gesture(down, new[] { c - d, c + d }, Vector2.zero, 60);
 		Assert.InRange(image.localScale.x, 1.5f, 2f);
 		Assert.Equal(image.localScale.x, ((RawImage)Get(Picture(true), "rawImage")).rectTransform.localScale.x);
+		float scale = image.localScale.x;
+		Vector2 up = ToScreen(Picture(true), Vector2.zero);
+		Gesture(Picture(true), new[] { up - d, up + d }, Vector2.zero, 0);
+		Assert.Equal(scale, image.localScale.x);
 		Gesture(down, new[] { c }, new Vector2(5000, 0), 0);
 		float frameLeft = image.parent.TransformPoint(new Vector3(-image.rect.width / 2, 0)).x;
 		Assert.Equal(frameLeft, image.TransformPoint(new Vector3(-image.rect.width * image.pivot.x, 0)).x, 0);
@@ -177,9 +183,13 @@ public class JobTests : GameTest
 	[Fact]
 	public void Hint()
 	{
-		Prefs(("wm_coins", 600));
 		StartLevel(1, 2);
 		Press("OnHintClick");
+		Press("OnCoinClicked");
+		Assert.Equal(200, Wallet.Coins);
+		Assert.NotNull(Top<ShopDialog>());
+		Back();
+		Wallet.AddCoins(400);
 		Press("OnCoinClicked");
 		Assert.Equal(300, Wallet.Coins);
 		Assert.Null(Top<UnlockHintDialog>());
@@ -244,6 +254,8 @@ public class JobTests : GameTest
 		Assert.Equal(0, Wallet.Coins);
 		Assert.Empty(Dialogs());
 		Run(61f, 0.5f);
+		Assert.Empty(Dialogs());
+		Run(2.5f);
 		Assert.Equal(0, Wallet.Hearts);
 		Assert.NotNull(Top<EnergyDialog>());
 		Assert.NotNull(Dialogs().OfType<FailureDialog>().FirstOrDefault());
@@ -258,7 +270,7 @@ public class JobTests : GameTest
 		Assert.Equal("GOOD JOB!", ((Text)Get(win, "titleText")).text);
 		Assert.Equal(224, Wallet.Coins);
 		Assert.Equal(new[] { 1, 0 }, ((GameObject[])Get(win, "clues")).Take(2).Select(c => c.transform.GetChild(0).childCount));
-		Press("OnRewardVideoClicked");
+		Press("adButton");
 		Run(2f);
 		Assert.Equal(464, Wallet.Coins);
 		Press("OnNextClick");
@@ -299,7 +311,7 @@ public class JobTests : GameTest
 		Press("EnergyGroup");
 		EnergyDialog energy = Top<EnergyDialog>();
 		Assert.Equal(new[] { "2", "+3", "600" }, new[] { "energyText", "fillCountText", "fillCostText" }.Select(f => ((Text)Get(energy, f)).text));
-		Assert.False(((Button)Get(energy, "coinButton")).gameObject.activeInHierarchy);
+		Assert.True(((Button)Get(energy, "coinButton")).gameObject.activeInHierarchy);
 		Back();
 		Wallet.ConsumeHeart();
 		Wallet.ConsumeHeart();
@@ -321,7 +333,7 @@ public class JobTests : GameTest
 		int coins = Wallet.Coins;
 		Press("CoinGroup");
 		Reg.EventDispatcher.AddEventListener<AppEvent>("payment_failed", e => events.Add(e.type));
-		Press("OnShopItemClicked", "fd2_coin_1", 0f);
+		Press("fd2_coin_1", null, 0f);
 		Assert.IsType<LoadingDialog>(Top<Dialog>());
 		Run(1f);
 		Assert.IsType<ShopDialog>(Top<Dialog>());
@@ -343,6 +355,7 @@ public class JobTests : GameTest
 		Assert.False(((AudioSource)Get(SoundManager.Instance, "homeBGM")).isPlaying);
 		Press("btnRateUs");
 		RateUsDialog rate = Top<RateUsDialog>();
+		Engine.Click(((Button[])Get(rate, "stars"))[4].gameObject);
 		Engine.Click(((Button[])Get(rate, "stars"))[2].gameObject);
 		Press("submit");
 		Assert.Contains("feedback mail opened", Output.ToString());
@@ -411,6 +424,9 @@ public class JobTests : GameTest
 		WaitFor(DownloadManager.GetLocalFile(new System.Uri(video).AbsoluteUri));
 		Win();
 		Assert.True(Find<FloatVideoAd>().transform.localScale.x > 0);
+		Texture screen = ((RawImage)Get(Find<FloatVideoAd>(), "videoView")).texture;
+		Load("Chapters");
+		Assert.True(screen == null);
 		Restart();
 		StartLevel(3, 10);
 		WaitFor(DownloadManager.GetLocalFile(new System.Uri(image).AbsoluteUri));

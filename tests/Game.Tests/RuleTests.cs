@@ -39,7 +39,7 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void InfiniteLivesKeepHeartsAndLastTenMinutes()
+	public void InfiniteLivesKeepHeartsAndStackByTenMinutes()
 	{
 		new GameObject("center").AddComponent<CountDownCenter>();
 		Assert.False(Wallet.IsHeartsInfinite());
@@ -47,7 +47,9 @@ public class RuleTests : GameTest
 		Assert.True(Wallet.IsHeartsInfinite());
 		Assert.Equal(5, Wallet.ConsumeHeart());
 		UserStrategy.AddInfiniteLifeEndTime();
-		Assert.False(Wallet.IsHeartsInfinite());
+		Assert.InRange(UserStrategy.GetInfiniteLifeEndTime() - TimeUtil.GetCurentUnixTimeStamp(), 1199, 1200);
+		Assert.True(Wallet.IsHeartsInfinite());
+		Prefs((UserStrategy.PREF_KEY_INFINITE_LIFE_END_TIME, TimeUtil.GetCurentUnixTimeStamp()));
 		Assert.Equal(4, Wallet.ConsumeHeart());
 		Wallet.SetHeartsInfinite();
 		Set(typeof(WalletManager), "instance", null);
@@ -120,7 +122,10 @@ public class RuleTests : GameTest
 		var done = new CountDownTimer(0, s => calls.Add(s.ToString()));
 		done.NotifyObserver(() => calls.Add("end"));
 		done.NotifyObserver(() => calls.Add("end"));
-		Assert.Equal(new[] { "100", "end", "0" }, calls);
+		var past = new CountDownTimer(-1, s => calls.Add(s.ToString()));
+		past.NotifyObserver(() => calls.Add("end"));
+		past.NotifyObserver(() => calls.Add("end"));
+		Assert.Equal(new[] { "100", "end", "0", "end", "0" }, calls);
 	}
 
 	[Theory]
@@ -191,7 +196,11 @@ public class RuleTests : GameTest
 		Android.UnityPlayerActivity.PayPurchases = true;
 		Load("Chapters");
 		Press("CoinGroup");
+		RectTransform costGroup = (RectTransform)Get(Top<ShopDialog>(), "costGroup");
+		float y = costGroup.anchoredPosition.y;
 		Press(handler, sku);
+		Run(0.5f);
+		Assert.Equal(sku.StartsWith("no_ads") ? y + 240 : y, costGroup.anchoredPosition.y, 1);
 		Find<RewardDialog>()?.Close();
 		Run(2f);
 		Assert.Equal(coins, Wallet.Coins);
