@@ -99,9 +99,9 @@ public partial class Dialog : MonoBehaviour
 	public virtual void Show(Action onComplete, float delay)
 	{
 		SoundManager.ClickSound();
-		Canvas component = GetComponent<Canvas>();
-		component.worldCamera = Camera.main;
-		component.sortingLayerName = "UI";
+		Canvas canvas = GetComponent<Canvas>();
+		canvas.worldCamera = Camera.main;
+		canvas.sortingLayerName = "UI";
 		// Pushed before the animation starts, so a dialog counts as showing and receives back
 		// presses while it is still sliding in.
 		dialogs.Push(this);
@@ -149,9 +149,9 @@ public partial class Dialog : MonoBehaviour
 		// same amount. With IsWithAnim off, the offset and the slide are both skipped.
 		if (IsWithAnim)
 		{
-			float num = CalculateMoveHeight();
-			RectTransform component = panel.GetComponent<RectTransform>();
-			component.anchoredPosition -= new Vector2(0f, num);
+			float slideHeight = CalculateMoveHeight();
+			RectTransform rectTransform = panel.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition -= new Vector2(0f, slideHeight);
 		}
 		if (delay <= 0f)
 		{
@@ -170,8 +170,8 @@ public partial class Dialog : MonoBehaviour
 
 	private void PlayCloseAnim(Action onComplete)
 	{
-		float num = CalculateMoveHeight();
-		SlideDownPanel(0f - num, onComplete);
+		float slideHeight = CalculateMoveHeight();
+		SlideDownPanel(0f - slideHeight, onComplete);
 	}
 
 	/// <summary>
@@ -183,10 +183,10 @@ public partial class Dialog : MonoBehaviour
 	{
 		if (moveHeight == 0f)
 		{
-			RectTransform component = panel.GetComponent<RectTransform>();
-			float num = component.rect.height;
+			RectTransform rectTransform = panel.GetComponent<RectTransform>();
+			float panelHeight = rectTransform.rect.height;
 			float height = ScreenSize.GetHeight(base.gameObject.GetComponent<CanvasScaler>());
-			moveHeight = height / 2f + num / 2f + 100f;
+			moveHeight = height / 2f + panelHeight / 2f + 100f;
 		}
 		return moveHeight;
 	}
@@ -340,33 +340,33 @@ public partial class CaseInfoDialog : Dialog<CaseInfoDialogContext>
 			return;
 		}
 		tile.text = chapterInfo.Title.ToUpper();
-		int num = 0;
+		int slot = 0;
 		for (int i = 0; i < chapterInfo.LevelList.Length; i++)
 		{
 			LevelInfo levelInfo = chapterInfo.LevelList[i];
-			// num counts clue slots across all levels and stops at the number of clue images.
+			// slot counts clue slots across all levels and stops at the number of clue images.
 			// Extra clues are not shown.
-			for (int j = 0; j < levelInfo.Clues.Length && num < cluesImages.Length; num++, j++)
+			for (int j = 0; j < levelInfo.Clues.Length && slot < cluesImages.Length; slot++, j++)
 			{
-				cluesImages[num].sprite = levelInfo.Clues[j].GetSprite();
+				cluesImages[slot].sprite = levelInfo.Clues[j].GetSprite();
 				if (dialogContext.IsStart)
 				{
-					UnityUtil.SetColor(cluesImages[num], Color.black, 0.67f);
+					UnityUtil.SetColor(cluesImages[slot], Color.black, 0.67f);
 				}
 			}
 		}
 		// When every slot is filled there is no slot left for the empty placeholder.
-		if (num >= cluesImages.Length)
+		if (slot >= cluesImages.Length)
 		{
 			return;
 		}
-		for (int k = num; k < cluesImages.Length; k++)
+		for (int k = slot; k < cluesImages.Length; k++)
 		{
 			cluesImages[k].sprite = ((!dialogContext.IsStart) ? clueEmptySprites[1] : clueEmptySprites[0]);
-			RectTransform component = cluesImages[k].GetComponent<RectTransform>();
+			RectTransform rectTransform = cluesImages[k].GetComponent<RectTransform>();
 			// Empty placeholders are enlarged by 70x50. This size change adds to the current size,
 			// so it would compound if SetContent ran twice on the same dialog.
-			component.sizeDelta += new Vector2(70f, 50f);
+			rectTransform.sizeDelta += new Vector2(70f, 50f);
 		}
 	}
 
@@ -630,10 +630,10 @@ public partial class EnergyDialog : Dialog
 	public void SetHeightOnLivesIsFull()
 	{
 		normalPanelBg.sizeDelta = new Vector2(normalPanelBg.sizeDelta.x, normalPanelBg.sizeDelta.y - deltaHeight);
-		Vector2 anchoredPosition = normalPanelBg.anchoredPosition;
-		normalPanelBg.anchoredPosition = new Vector2(anchoredPosition.x, anchoredPosition.y + deltaHeight / 2f);
-		Vector2 anchoredPosition2 = normalPanel.anchoredPosition;
-		normalPanel.anchoredPosition = new Vector2(anchoredPosition2.x, anchoredPosition2.y - deltaHeight / 2f);
+		Vector2 bgPosition = normalPanelBg.anchoredPosition;
+		normalPanelBg.anchoredPosition = new Vector2(bgPosition.x, bgPosition.y + deltaHeight / 2f);
+		Vector2 panelPosition = normalPanel.anchoredPosition;
+		normalPanel.anchoredPosition = new Vector2(panelPosition.x, panelPosition.y - deltaHeight / 2f);
 	}
 }
 public partial class FailureDialog : Dialog<FailureDialogContext>
@@ -680,10 +680,10 @@ public partial class FailureDialog : Dialog<FailureDialogContext>
 			panel.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 		}
 		energyCount.text = $"{WalletManager.Instance.Hearts}";
-		bool flag = AppRewardAd.MoreTime.IsLoadedWhenShow();
-		addTimeButton.interactable = flag;
-		addTimeLoading.gameObject.SetActive(!flag);
-		addTimeVideo.gameObject.SetActive(flag);
+		bool isAdLoaded = AppRewardAd.MoreTime.IsLoadedWhenShow();
+		addTimeButton.interactable = isAdLoaded;
+		addTimeLoading.gameObject.SetActive(!isAdLoaded);
+		addTimeVideo.gameObject.SetActive(isAdLoaded);
 		infiniteImg.gameObject.SetActive(WalletManager.Instance.IsHeartsInfinite());
 		CustomUtil.SetGroupAlpha(heartGroup.gameObject, 0f);
 		CustomUtil.DoGroupFade(heartGroup.gameObject, 1f, 1f);
@@ -692,10 +692,10 @@ public partial class FailureDialog : Dialog<FailureDialogContext>
 		{
 			CustomUtil.DoGroupFade(btn1.gameObject, 1f, 0.3f);
 		}, this);
-		Animator component = energyImg.GetComponent<Animator>();
-		if ((bool)component && WalletManager.Instance.IsHeartsInfinite())
+		Animator animator = energyImg.GetComponent<Animator>();
+		if ((bool)animator && WalletManager.Instance.IsHeartsInfinite())
 		{
-			component.enabled = false;
+			animator.enabled = false;
 		}
 		// Opening this dialog is what spends the heart for the failed attempt. The energy dialog
 		// follows only when that leaves 0 and lives are not infinite.
