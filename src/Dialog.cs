@@ -60,7 +60,7 @@ public partial class Dialog : MonoBehaviour
 			return false;
 		}
 		Dialog dialog = dialogs.Peek();
-		if ((bool)dialog && dialog.ShouldPauseGame())
+		if (dialog && dialog.ShouldPauseGame())
 		{
 			return true;
 		}
@@ -693,7 +693,7 @@ public partial class FailureDialog : Dialog<FailureDialogContext>
 			CustomUtil.DoGroupFade(btn1.gameObject, 1f, 0.3f);
 		}, this);
 		Animator animator = energyImg.GetComponent<Animator>();
-		if ((bool)animator && WalletManager.Instance.IsHeartsInfinite())
+		if (animator && WalletManager.Instance.IsHeartsInfinite())
 		{
 			animator.enabled = false;
 		}
@@ -754,8 +754,7 @@ public partial class FailureDialog : Dialog<FailureDialogContext>
 		{
 			energyCountAnim.text = energyCount.text;
 			energyCountAnim.gameObject.SetActive(true);
-			string text = $"{energy}";
-			energyCount.text = text;
+			energyCount.text = $"{energy}";
 			UnityUtil.SetAlpha(energyCount, 0f);
 			DOTween.Sequence().Append(energyCountAnim.GetComponent<RectTransform>().DOAnchorPosY(-160f, 1f).SetEase(Ease.OutCirc))
 				.Join(energyCountAnim.DOFade(0f, 1f).SetEase(Ease.OutCirc))
