@@ -522,7 +522,7 @@ public partial class EnergyDialog : Dialog
 			{
 				buttonsGroup.gameObject.SetActive(true);
 			}
-			else if (WalletManager.Instance.Hearts >= 5)
+			else if (WalletManager.Instance.Hearts >= WalletManager.MaxHeartCount)
 			{
 				buttonsGroup.gameObject.SetActive(false);
 				SetHeightOnLivesIsFull();
@@ -557,9 +557,9 @@ public partial class EnergyDialog : Dialog
 		energyText.text = energy.ToString();
 		// The refill amount and cost assume a cap of 5 hearts. Example: 2 hearts give +3 at 200 ×
 		// 3 = 600 coins.
-		fillCountText.text = $"+{5 - WalletManager.Instance.Hearts}";
+		fillCountText.text = $"+{WalletManager.MaxHeartCount - WalletManager.Instance.Hearts}";
 		fillCostText.text = GetCurrentCost().ToString();
-		if (energy == 5)
+		if (energy == WalletManager.MaxHeartCount)
 		{
 			tipText.text = "LIVES ARE FULL";
 			coinButton.gameObject.SetActive(false);
@@ -570,7 +570,7 @@ public partial class EnergyDialog : Dialog
 
 	private int GetCurrentCost()
 	{
-		return 200 * (5 - WalletManager.Instance.Hearts);
+		return WalletManager.EnergyCost * (WalletManager.MaxHeartCount - WalletManager.Instance.Hearts);
 	}
 
 	private void OnVideoReward(AppEvent<string> evt)
