@@ -24,7 +24,7 @@ public partial class TimeOutDialog : Dialog<TimeOutDialogContext>
 
         // 200 coins buy 60 seconds; OnAddTime checks the same 200 again, so change both places
         // together.
-        bool hasEnoughCoins = WalletManager.Instance.Coins >= 200;
+        bool hasEnoughCoins = WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins;
 
         consumeCoinButton.SetActive(hasEnoughCoins);
         videoButton.gameObject.SetActive(!hasEnoughCoins);
@@ -72,9 +72,9 @@ public partial class TimeOutDialog : Dialog<TimeOutDialogContext>
     public void OnAddTime()
     {
         // The balance is checked again here because it may have dropped since Show.
-        if (WalletManager.Instance.Coins >= 200)
+        if (WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins)
         {
-            WalletManager.Instance.ConsumeCoins(200);
+            WalletManager.Instance.ConsumeCoins(WalletManager.MoreTimeCoins);
             Close(() => { GameEvents.GameAddTimeEvent.Invoke(60); });
         }
         else

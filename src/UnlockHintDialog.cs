@@ -44,9 +44,9 @@ public partial class UnlockHintDialog : Dialog<UnlockHintDialogContext>
     public void OnCoinClicked()
     {
         // A hint costs 300 coins; the dialog closes only when they are paid.
-        if (WalletManager.Instance.Coins >= 300)
+        if (WalletManager.Instance.Coins >= WalletManager.HintCost)
         {
-            WalletManager.Instance.ConsumeCoins(300);
+            WalletManager.Instance.ConsumeCoins(WalletManager.HintCost);
             dialogContext.OnHintUnlocked?.Invoke();
             Close();
         }
