@@ -17,9 +17,9 @@ public partial class RateUsDialog : Dialog
     [SerializeField] private RectTransform rectStars;
     [SerializeField] private RectTransform rectButtons;
 
-    private int number;
-    private int lastNumber;
-    private bool anim;
+    private int rating;
+    private int lastRating;
+    private bool isPanelGrown;
 
     public override void Show()
     {
@@ -51,82 +51,82 @@ public partial class RateUsDialog : Dialog
 
     private void OnStarClick1()
     {
-        number = 1;
+        rating = 1;
         PlayedAnim();
-        // lastNumber is set after PlayedAnim, which compares the new number with the previous
+        // lastRating is set after PlayedAnim, which compares the new rating with the previous
         // choice.
-        lastNumber = 1;
+        lastRating = 1;
     }
     private void OnStarClick2()
     {
-        number = 2;
+        rating = 2;
         PlayedAnim();
-        lastNumber = 2;
+        lastRating = 2;
     }
     private void OnStarClick3()
     {
-        number = 3;
+        rating = 3;
         PlayedAnim();
-        lastNumber = 3;
+        lastRating = 3;
     }
     private void OnStarClick4()
     {
-        number = 4;
+        rating = 4;
         PlayedAnim();
-        lastNumber = 4;
+        lastRating = 4;
     }
     private void OnStarClick5()
     {
-        number = 5;
+        rating = 5;
         PlayedAnim();
-        lastNumber = 5;
+        lastRating = 5;
     }
 
     private void PlayedAnim()
     {
         // The panel grows once, on the first star click; later clicks only redraw stars.
-        if (!anim)
+        if (!isPanelGrown)
         {
-            Sequence s1 = DOTween.Sequence();
+            Sequence growSequence = DOTween.Sequence();
             // Content and background grow by 315 while top, stars and buttons rise by half of it,
             // 157.5, to stay centred; buttons move 100 more.
-            s1.Append(rectContent.DOSizeDelta(new Vector2(rectContent.sizeDelta.x, rectContent.sizeDelta.y + 315), 0.2f));
-            s1.Append(rectPanelBg.DOSizeDelta(new Vector2(rectPanelBg.sizeDelta.x, rectPanelBg.sizeDelta.y + 315), 0.2f));
-            s1.Join(rectTop.DOAnchorPosY(rectTop.anchoredPosition.y + 157.5f, 0.2f));
-            s1.Join(rectStars.DOAnchorPosY(rectStars.anchoredPosition.y + 157.5f, 0.2f));
-            s1.Join(rectButtons.DOAnchorPosY(rectButtons.anchoredPosition.y + 157.5f + 100f, 0.2f));
-            anim = true;
+            growSequence.Append(rectContent.DOSizeDelta(new Vector2(rectContent.sizeDelta.x, rectContent.sizeDelta.y + 315), 0.2f));
+            growSequence.Append(rectPanelBg.DOSizeDelta(new Vector2(rectPanelBg.sizeDelta.x, rectPanelBg.sizeDelta.y + 315), 0.2f));
+            growSequence.Join(rectTop.DOAnchorPosY(rectTop.anchoredPosition.y + 157.5f, 0.2f));
+            growSequence.Join(rectStars.DOAnchorPosY(rectStars.anchoredPosition.y + 157.5f, 0.2f));
+            growSequence.Join(rectButtons.DOAnchorPosY(rectButtons.anchoredPosition.y + 157.5f + 100f, 0.2f));
+            isPanelGrown = true;
         }
 
         // Five stars shows the five-star panel; a lower rating shows the four-star panel.
-        fivePanel.SetActive(number == 5);
-        fourPanel.SetActive(number < 5);
+        fivePanel.SetActive(rating == 5);
+        fourPanel.SetActive(rating < 5);
 
-        for (int i = 0; i < number; i++)
+        for (int i = 0; i < rating; i++)
         {
-            var m = stars[i].GetComponent<Image>();
-            // When the rating drops, stars from number to the fifth are reset to the empty sprite;
+            var starImage = stars[i].GetComponent<Image>();
+            // When the rating drops, stars from rating to the fifth are reset to the empty sprite;
             // filled ones below keep their sprite.
-            if (number < lastNumber)
+            if (rating < lastRating)
             {
-                for (int j = number; j < 5; j++)
+                for (int j = rating; j < 5; j++)
                 {
                     stars[j].GetComponent<Image>().sprite = sprites[0];
                 }
             }
             else
             {
-                m.sprite = sprites[1];
+                starImage.sprite = sprites[1];
             }
 
             // Scale is reset before each pulse so a click during a running pulse starts again from
             // 1.
-            m.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-            Sequence s = DOTween.Sequence();
-            s.Append(m.GetComponent<RectTransform>().DOScale(1.5f, 0.3f));
-            s.Append(m.GetComponent<RectTransform>().DOScale(1f, 0.3f));
+            starImage.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+            Sequence pulseSequence = DOTween.Sequence();
+            pulseSequence.Append(starImage.GetComponent<RectTransform>().DOScale(1.5f, 0.3f));
+            pulseSequence.Append(starImage.GetComponent<RectTransform>().DOScale(1f, 0.3f));
         }
-        Debug.Log(number + "   " + lastNumber);
+        Debug.Log(rating + "   " + lastRating);
     }
 
     private void OnSubmitClick()
