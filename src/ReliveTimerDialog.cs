@@ -30,16 +30,16 @@ public partial class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
             consumeButton.interactable = false;
         }
         energyCostText.text = 200.ToString();
-        var timer = ConfigController.GetLevelTime();
+        var levelTime = ConfigController.GetLevelTime();
         // Whole minutes show as "+NMIN", e.g. 120 gives "+2MIN"; otherwise seconds, e.g. 90 gives
         // "+90s".
-        if (timer % 60 == 0)
+        if (levelTime % 60 == 0)
         {
-            timerText.text = string.Format("+{0}MIN", timer / 60);
+            timerText.text = string.Format("+{0}MIN", levelTime / 60);
         }
         else
         {
-            timerText.text = string.Format("+{0}s", timer);
+            timerText.text = string.Format("+{0}s", levelTime);
         }
     }
 
