@@ -40,10 +40,10 @@ public static class DialogUtil
         }
         
         // Prefabs must sit under a Resources/Dialogs folder with this exact name.
-        Dialog dialog = Resources.Load<Dialog>("Dialogs/" + dialogName);
-        if(dialog != null)
+        Dialog prefab = Resources.Load<Dialog>("Dialogs/" + dialogName);
+        if(prefab != null)
         {
-            Dialog instance = UnityEngine.Object.Instantiate(dialog);
+            Dialog instance = UnityEngine.Object.Instantiate(prefab);
             return instance;
         }
         
