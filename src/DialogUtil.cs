@@ -43,8 +43,7 @@ public static class DialogUtil
         Dialog prefab = Resources.Load<Dialog>("Dialogs/" + dialogName);
         if(prefab != null)
         {
-            Dialog instance = UnityEngine.Object.Instantiate(prefab);
-            return instance;
+            return UnityEngine.Object.Instantiate(prefab);
         }
         
         return null;
