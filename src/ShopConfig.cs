@@ -26,7 +26,7 @@ public class ShopConfig
 
         TextAsset jsonShop = Resources.Load<TextAsset>("shop");
         SimpleJSON.JSONNode jsonShopRoot = SimpleJSON.JSON.Parse(jsonShop.text);
-        SimpleJSON.JSONArray jsonShopList = (SimpleJSON.JSONArray)jsonShopRoot["items"].AsArray;
+        SimpleJSON.JSONArray jsonShopList = jsonShopRoot["items"].AsArray;
 
         ShopItem[] shopItems = new ShopItem[jsonShopList.Count];
 
@@ -42,7 +42,6 @@ public class ShopConfig
     public int GetCoins(string sku) {
         // Throws InvalidOperationException if no item has this SKU; for duplicate SKUs, the first
         // one wins.
-        ShopItem item = ShopItems.First(x => x.SKU == sku);
-        return item.Amount;
+        return ShopItems.First(x => x.SKU == sku).Amount;
     }
 }
