@@ -416,7 +416,7 @@ public partial class GameController : BaseController
         this.gameArea.BlockClick(true);
         this.gameArea.HideHint();
         this.bottomBar.OnFail();
-        float num = 2.3f;
+        float dialogDelay = 2.3f;
         // The time-out offer is shown at most once per level, and only when the wallet holds at
         // least 200 coins. Any other fail opens the failure dialog after 2.3 s.
         if (!this.timeOutHasShown && WalletManager.Instance.Coins >= 200)
@@ -430,15 +430,15 @@ public partial class GameController : BaseController
         else
         {
             // The ad is scheduled 0.5 s before the 2.3 s dialog delay, at 1.8 s.
-            float num2 = num - 0.5f;
+            float adDelay = dialogDelay - 0.5f;
             if (this.shouldPlayHintVideoOnEnd)
             {
-                Timer.Schedule(num2, delegate ()
+                Timer.Schedule(adDelay, delegate ()
                 {
                     AppRewardAd.Hint.ShowAd();
                 }, this);
             }
-            Timer.Schedule(num, delegate ()
+            Timer.Schedule(dialogDelay, delegate ()
             {
                 DialogUtil.ShowDialogWithContext<FailureDialogContext>("FailureDialog", new FailureDialogContext
                 {
@@ -488,19 +488,19 @@ public partial class GameController : BaseController
         this.gameArea.BlockClick(true);
         this.bottomBar.OnWin();
         this.gameArea.HideHint();
-        float num = 2.2f;
-        float num2 = Time.realtimeSinceStartup - this.collectClueTime;
+        float dialogDelay = 2.2f;
+        float sinceClueCollected = Time.realtimeSinceStartup - this.collectClueTime;
         // If a clue was collected 0.5 s ago and the constant is 1.5, the delay grows from 2.2 to
         // 3.2 s, so the collect animation finishes first.
-        if (num2 < GameController.TIME_DELAY_AFTER_COLLECT_CLUE)
+        if (sinceClueCollected < GameController.TIME_DELAY_AFTER_COLLECT_CLUE)
         {
-            num += GameController.TIME_DELAY_AFTER_COLLECT_CLUE - num2;
+            dialogDelay += GameController.TIME_DELAY_AFTER_COLLECT_CLUE - sinceClueCollected;
         }
         // Ads start 0.5 s before the win dialog appears.
-        float num3 = num - 0.5f;
+        float adDelay = dialogDelay - 0.5f;
         if (this.shouldPlayHintVideoOnEnd)
         {
-            Timer.Schedule(num3, delegate ()
+            Timer.Schedule(adDelay, delegate ()
             {
                 AppRewardAd.Hint.ShowAd();
             }, this);
@@ -508,7 +508,7 @@ public partial class GameController : BaseController
         else
         {
             int displayLevel = LevelManager.Instance.GetDisplayLevel();
-            Timer.Schedule(num3, delegate ()
+            Timer.Schedule(adDelay, delegate ()
             {
                 this.ShowInterstitialAdOrHintAd(displayLevel);
             }, this);
@@ -516,7 +516,7 @@ public partial class GameController : BaseController
         bool isChapterEnd = this.chapterInfo.LevelList.Length == this.level;
         // Computed before LevelManager.Win below, which may advance the passed chapter and level.
         bool isFirstPass = this.chapter > LevelManager.Instance.PassedChapter + 1 || (this.chapter == LevelManager.Instance.PassedChapter + 1 && this.level > LevelManager.Instance.PassedLevel);
-        Timer.Schedule(num, delegate ()
+        Timer.Schedule(dialogDelay, delegate ()
         {
             SoundManager.WinSound();
             if (!isChapterEnd)
@@ -526,10 +526,10 @@ public partial class GameController : BaseController
             }
             // Chapters count from 1 and endings from 0. A chapter without a story ending goes
             // straight to the win dialog.
-            int num4 = this.chapter - 1;
-            if (num4 < this.endings.Length && this.endings[num4] != null)
+            int endingIndex = this.chapter - 1;
+            if (endingIndex < this.endings.Length && this.endings[endingIndex] != null)
             {
-                UnityEngine.Object.Instantiate<StoryEnding>(this.endings[num4]).Completion = delegate ()
+                UnityEngine.Object.Instantiate<StoryEnding>(this.endings[endingIndex]).Completion = delegate ()
                 {
                     DialogUtil.ShowDialogWithContext<WinDialogContext>("WinDialog", new WinDialogContext(this.chapter, this.level, this.floatVideoAd, isFirstPass, this.inHouseAdLargeImg));
                 };
@@ -601,19 +601,19 @@ public partial class GameController : BaseController
         {
             return;
         }
-        bool flag = false;
-        int num = this.chapter - 1;
-        if (!this.HasPlayedSynopsis() && this.synopses != null && num < this.synopses.Length)
+        bool synopsisShown = false;
+        int synopsisIndex = this.chapter - 1;
+        if (!this.HasPlayedSynopsis() && this.synopses != null && synopsisIndex < this.synopses.Length)
         {
-            GameObject gameObject = this.synopses[num];
-            if (gameObject)
+            GameObject synopsis = this.synopses[synopsisIndex];
+            if (synopsis)
             {
-                flag = true;
-                UnityEngine.Object.Instantiate<GameObject>(gameObject);
+                synopsisShown = true;
+                UnityEngine.Object.Instantiate<GameObject>(synopsis);
                 this.MarkSynopsisPlayed();
             }
         }
-        if (!flag)
+        if (!synopsisShown)
         {
             this.ShowCaseFile(0.65f);
             return;
@@ -697,10 +697,10 @@ public partial class GameController : BaseController
         // The float video ad is only created when no interstitial will be shown at the end.
         if (!UserStrategy.ShouldShowInterstialAd(LevelManager.Instance.GetDisplayLevel()) || !AppInterstialAd.IsAdLoadedWhenShow(2))
         {
-            GameObject gameObject = FloatVideoAd.createObject(base.transform.gameObject);
-            if (gameObject)
+            GameObject floatVideoAdObject = FloatVideoAd.createObject(base.transform.gameObject);
+            if (floatVideoAdObject)
             {
-                this.floatVideoAd = gameObject.GetComponent<FloatVideoAd>();
+                this.floatVideoAd = floatVideoAdObject.GetComponent<FloatVideoAd>();
             }
         }
     }
