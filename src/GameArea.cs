@@ -54,11 +54,11 @@ public partial class GameArea : MonoBehaviour
         gameSession = session;
         upArea = Instantiate(session.RawLevel.PicturePrefab, upContainer);
         downArea = Instantiate(session.RawLevel.PicturePrefab, downContainer);
-        // Both pictures get the same random matrix so their answers line up; only the last flag
-        // differs.
-        var matrix = Random.Range(0, 65536);
-        upArea.SetAnswers(gameSession.RawLevel.Id, gameSession.Answers, matrix, false);
-        downArea.SetAnswers(gameSession.RawLevel.Id, gameSession.Answers, matrix, true);
+        // Both pictures get the same random variant mask so their answers line up; only the last
+        // flag differs.
+        var variantMask = Random.Range(0, 65536);
+        upArea.SetAnswers(gameSession.RawLevel.Id, gameSession.Answers, variantMask, false);
+        downArea.SetAnswers(gameSession.RawLevel.Id, gameSession.Answers, variantMask, true);
         guideHandPos = gameSession.Answers.ToList();
     }
 

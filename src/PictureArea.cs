@@ -89,12 +89,12 @@ public partial class PictureArea : MonoBehaviour, IPointerClickHandler
 
     void OnPinchStart()
     {
-        Vector2 a = Input.GetTouch(0).position;
-        Vector2 b = Input.GetTouch(1).position;
+        Vector2 touchZeroPos = Input.GetTouch(0).position;
+        Vector2 touchOnePos = Input.GetTouch(1).position;
 
-        if (!IsScreenPointInsideImage(a)) return;
+        if (!IsScreenPointInsideImage(touchZeroPos)) return;
 
-        Vector2 centerPoint = (a + b) / 2;
+        Vector2 centerPoint = (touchZeroPos + touchOnePos) / 2;
 
         Vector2 beforePivotPos;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(rawImage.rectTransform, centerPoint, imageCamera, out beforePivotPos);
@@ -143,16 +143,16 @@ public partial class PictureArea : MonoBehaviour, IPointerClickHandler
 
         // This is the average of the two finger deltas, a screen-space movement and not a
         // position. Adding it to anchoredPosition below pans the image along with the pinch.
-        Vector2 centerPoint = (touchZero.deltaPosition + touchOne.deltaPosition) / 2;
+        Vector2 centerDelta = (touchZero.deltaPosition + touchOne.deltaPosition) / 2;
 
         Vector2 beforePivotPos;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(rawImage.rectTransform, centerPoint, imageCamera, out beforePivotPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rawImage.rectTransform, centerDelta, imageCamera, out beforePivotPos);
 
         GameEvents.ImageScaleEvent.Invoke(scale);
 
         // The anchor event runs HandleImageAnchorChange, which applies LimitToBoundary after every
         // pinch step.
-        GameEvents.ImageAnchorEvent.Invoke(rawImage.rectTransform.anchoredPosition + centerPoint);
+        GameEvents.ImageAnchorEvent.Invoke(rawImage.rectTransform.anchoredPosition + centerDelta);
     }
 
     void OnDragStart()
@@ -264,10 +264,10 @@ public partial class PictureArea : MonoBehaviour, IPointerClickHandler
         HideHintMagnifier();
 
         // The answer order is 1-based, from MatchAnswer's i + 1.
-        var result = answers[answerOrder - 1].Position;
+        var answerPos = answers[answerOrder - 1].Position;
 
         var mark = Instantiate(correctMarkPrefab, rawImage.transform);
-        mark.rectTransform.anchoredPosition = result;
+        mark.rectTransform.anchoredPosition = answerPos;
 
         // Only the panel whose own tap matched reports the mark's world position. Any other
         // listener only draws the mark.
@@ -295,16 +295,16 @@ public partial class PictureArea : MonoBehaviour, IPointerClickHandler
         LimitToBoundary();
     }
 
-    public void SetAnswers(int levelId, PictureAnswer[] answers, int random, bool isDown = false)
+    public void SetAnswers(int levelId, PictureAnswer[] answers, int variantMask, bool isDown = false)
     {
         this.answers = answers;
 
         for (int i = 0; i < diffItems.Length; i++)
         {
             var item = diffItems[i];
-            // Bit i of random selects diffItems[i]'s variant. isDown flips the choice, so two
-            // panels given the same random value show opposite variants.
-            bool isAnother = (random & (1 << i)) == 0;
+            // Bit i of variantMask selects diffItems[i]'s variant. isDown flips the choice, so two
+            // panels given the same mask show opposite variants.
+            bool isAnother = (variantMask & (1 << i)) == 0;
             item.SetIsAnother(isDown == isAnother);
         }
 
