@@ -55,34 +55,34 @@ public partial class PinchGesture : MonoBehaviour
             {
                 Touch touch2 = Input.GetTouch(0);
                 // Touch delta in pixels is damped by 0.1 before being added to the world position.
-                Vector3 b = touch2.deltaPosition * 0.1f;
-                Vector3 vector = base.transform.position + b;
+                Vector3 panDelta = touch2.deltaPosition * 0.1f;
+                Vector3 targetPos = base.transform.position + panDelta;
                 // Clamp to ±ScreenSize*(scale-1); e.g. ScreenSize.x 5 at scale 1.5 allows x
                 // between -2.5 and 2.5, and at scale 1 pins x to 0.
-                if (vector.x > this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f))
+                if (targetPos.x > this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f))
                 {
-                    vector.x = this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f);
+                    targetPos.x = this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f);
                 }
-                if (vector.x < this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f) * -1f)
+                if (targetPos.x < this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f) * -1f)
                 {
-                    vector.x = this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f) * -1f;
+                    targetPos.x = this.ScreenSize.x * (this.parentObject.transform.localScale.x - 1f) * -1f;
                 }
-                if (vector.y > this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f))
+                if (targetPos.y > this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f))
                 {
-                    vector.y = this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f);
+                    targetPos.y = this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f);
                 }
-                if (vector.y < this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f) * -1f)
+                if (targetPos.y < this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f) * -1f)
                 {
-                    vector.y = this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f) * -1f;
+                    targetPos.y = this.ScreenSize.y * (this.parentObject.transform.localScale.y - 1f) * -1f;
                 }
-                base.transform.position = vector;
+                base.transform.position = targetPos;
             }
         }
         if (Input.touchCount == 1)
         {
-            Touch touch3 = Input.GetTouch(0);
+            Touch touch = Input.GetTouch(0);
             // A double tap resets zoom and both positions to the layout set up in Start.
-            if (touch3.phase == TouchPhase.Began && Input.GetTouch(0).tapCount == 2)
+            if (touch.phase == TouchPhase.Began && Input.GetTouch(0).tapCount == 2)
             {
                 this.parentObject.transform.localScale = Vector3.one;
                 this.parentObject.transform.position = new Vector3(this.originalPos.x * -1f, this.originalPos.y * -1f, this.originalPos.z);
@@ -96,11 +96,11 @@ public partial class PinchGesture : MonoBehaviour
     {
         if (Input.touchCount == 2)
         {
-            Touch touch = Input.GetTouch(0);
-            if (touch.phase == TouchPhase.Moved)
+            Touch touchZero = Input.GetTouch(0);
+            if (touchZero.phase == TouchPhase.Moved)
             {
-                Touch touch2 = Input.GetTouch(1);
-                if (touch2.phase == TouchPhase.Moved)
+                Touch touchOne = Input.GetTouch(1);
+                if (touchOne.phase == TouchPhase.Moved)
                 {
                     this.midPoint = new Vector2((Input.GetTouch(0).position.x + Input.GetTouch(1).position.x) / 2f, (Input.GetTouch(0).position.y + Input.GetTouch(1).position.y) / 2f);
                     this.midPoint = Camera.main.ScreenToWorldPoint(this.midPoint);
@@ -108,27 +108,27 @@ public partial class PinchGesture : MonoBehaviour
                     // Previous separation is rebuilt from each touch's position minus its delta
                     // this frame.
                     this.prevDist = (Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition);
-                    float num = this.curDist.magnitude - this.prevDist.magnitude;
+                    float distChange = this.curDist.magnitude - this.prevDist.magnitude;
                     // Only the sign of the distance change matters; each frame steps scale by a
                     // fixed scale_factor, clamped to MAXSCALE or MIN_SCALE.
-                    if (num > 0f)
+                    if (distChange > 0f)
                     {
                         if (this.parentObject.transform.localScale.x < MAXSCALE && parentObject.transform.localScale.y < MAXSCALE)
                         {
-                            Vector3 vector = new Vector3(this.parentObject.transform.localScale.x + this.scale_factor, this.parentObject.transform.localScale.y + this.scale_factor, 1f);
-                            vector.x = ((vector.x > MAXSCALE) ? MAXSCALE : vector.x);
-                            vector.y = ((vector.y > MAXSCALE) ? MAXSCALE : vector.y);
-                            this.scaleFromPosition(vector, this.midPoint);
+                            Vector3 newScale = new Vector3(this.parentObject.transform.localScale.x + this.scale_factor, this.parentObject.transform.localScale.y + this.scale_factor, 1f);
+                            newScale.x = ((newScale.x > MAXSCALE) ? MAXSCALE : newScale.x);
+                            newScale.y = ((newScale.y > MAXSCALE) ? MAXSCALE : newScale.y);
+                            this.scaleFromPosition(newScale, this.midPoint);
                         }
                     }
-                    else if (num < 0f)
+                    else if (distChange < 0f)
                     {
                         if (this.parentObject.transform.localScale.x > MIN_SCALE && this.parentObject.transform.localScale.y > MIN_SCALE)
                         {
-                            Vector3 vector2 = new Vector3(this.parentObject.transform.localScale.x + this.scale_factor * -1f, this.parentObject.transform.localScale.y + this.scale_factor * -1f, 1f);
-                            vector2.x = ((vector2.x < MIN_SCALE) ? MIN_SCALE : vector2.x);
-                            vector2.y = ((vector2.y < MIN_SCALE) ? MIN_SCALE : vector2.y);
-                            this.scaleFromPosition(vector2, this.midPoint);
+                            Vector3 newScale = new Vector3(this.parentObject.transform.localScale.x + this.scale_factor * -1f, this.parentObject.transform.localScale.y + this.scale_factor * -1f, 1f);
+                            newScale.x = ((newScale.x < MIN_SCALE) ? MIN_SCALE : newScale.x);
+                            newScale.y = ((newScale.y < MIN_SCALE) ? MIN_SCALE : newScale.y);
+                            this.scaleFromPosition(newScale, this.midPoint);
                         }
                     }
                     return;
@@ -177,12 +177,12 @@ public partial class PinchGesture : MonoBehaviour
         // the inverse move divided by the current scale to keep it visually still.
         if (!fromPos.Equals(prevPos))
         {
-            var vector = this.parentObject.transform.position;
+            var oldParentPos = this.parentObject.transform.position;
             parentObject.transform.position = fromPos;
-            var val = parentObject.transform.position - vector;
-            Vector3 aVal = new Vector3(val.x / parentObject.transform.localScale.x * -1, val.y / parentObject.transform.localScale.y * -1, base.transform.position.z);
+            var parentShift = parentObject.transform.position - oldParentPos;
+            Vector3 childOffset = new Vector3(parentShift.x / parentObject.transform.localScale.x * -1, parentShift.y / parentObject.transform.localScale.y * -1, base.transform.position.z);
 
-            transform.localPosition = new Vector3(transform.localPosition.x + aVal.x, transform.localPosition.y + aVal.y, aVal.z);
+            transform.localPosition = new Vector3(transform.localPosition.x + childOffset.x, transform.localPosition.y + childOffset.y, childOffset.z);
         }
         parentObject.transform.localScale = scale;
         // prevPos is static, so it is shared by every PinchGesture instance.
