@@ -47,7 +47,7 @@ public partial class BottomBar : MonoBehaviour
     private DifferencesListItem[] differencesItems;
     private int bingoCount;
     private Sequence clockAnimSequence;
-    private Sequence warningBySequence;
+    private Sequence warningBgSequence;
     private bool isClickVideoBtn;
     private bool isRewarded;
 
@@ -134,8 +134,8 @@ public partial class BottomBar : MonoBehaviour
         differencesItems = new DifferencesListItem[differencesCount];
         for (var i = 0; i < differencesCount; i++) {
             var go = GameObject.Instantiate(listItemPrefab, list.transform);
-            var comp = go.GetComponent<DifferencesListItem>();
-            differencesItems[i] = comp;
+            var item = go.GetComponent<DifferencesListItem>();
+            differencesItems[i] = item;
         }
     }
 
@@ -144,9 +144,9 @@ public partial class BottomBar : MonoBehaviour
             // The first five items fit the viewport; each extra one widens content by the layout
             // spacing. Eight differences add 3 * spacing. The width is added to the current size,
             // so calling this twice widens twice.
-            var w = (differencesCount - 5) * perDiffWidthExtra;
+            var extraWidth = (differencesCount - 5) * perDiffWidthExtra;
             scrollViewContent.sizeDelta = new Vector2(
-                scrollViewContent.sizeDelta.x + w,
+                scrollViewContent.sizeDelta.x + extraWidth,
                 scrollViewContent.sizeDelta.y);
         }
     }
@@ -158,15 +158,15 @@ public partial class BottomBar : MonoBehaviour
         }
 
         bingoCount++;
-        var comp = differencesItems[bingoCount - 1];
-        comp.Bingo(clueSprite);
+        var item = differencesItems[bingoCount - 1];
+        item.Bingo(clueSprite);
         // The delay lets the item's own 1.35s reveal plus its 0.5s animation mostly finish before
         // the list scrolls.
         Timer.Schedule(1.8f, () => {
             ScrollIfNeeded();
         }, this);
         UpdateFoundCount();
-        return comp;
+        return item;
     }
 
     private void UpdateFoundCount() {
@@ -175,11 +175,11 @@ public partial class BottomBar : MonoBehaviour
     
     private void ScrollIfNeeded() {
         if (bingoCount >= 5) {
-            // With 12 differences, diff = (5 + 2) / 12 ≈ 0.583; bingoCount / 5 is integer
+            // With 12 differences, pageStep = (5 + 2) / 12 ≈ 0.583; bingoCount / 5 is integer
             // division, so the view steps once per five found: 5-9 found give 0.583, 10-12 give
             // 1.17.
-            var diff = (5 + differencesCount % 5f) / differencesCount;
-            var normalPos = bingoCount / 5 * diff;
+            var pageStep = (5 + differencesCount % 5f) / differencesCount;
+            var normalPos = bingoCount / 5 * pageStep;
             scrollView.DOHorizontalNormalizedPos(normalPos, 0.2f);
         } else {
             scrollView.DOHorizontalNormalizedPos(0, 0.2f);
@@ -211,22 +211,22 @@ public partial class BottomBar : MonoBehaviour
         if (isOver) {
             return;
         }
-        // Despite its name this is the remaining fraction, 0 to 1.
-        var oldTimeLeft = timeLeft / TIME_TOTAL;
-        if (oldTimeLeft <= 0) {
+        // The remaining fraction, 0 to 1.
+        var fractionLeft = timeLeft / TIME_TOTAL;
+        if (fractionLeft <= 0) {
             digitTime.text = TimeUtil.TimeFormatInMinSec(0);
             OnTimeout();
         } else {
-            progress.fillAmount = oldTimeLeft;
+            progress.fillAmount = fractionLeft;
             digitTime.text = TimeUtil.TimeFormatInMinSec((int)timeLeft);
             if (timeLeft < 60) {
                 // Under a minute the hand makes one turn per second left; otherwise one turn per
                 // minute left. The minute hand turns once over the whole level.
-                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360f * oldTimeLeft * TIME_TOTAL));
+                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360f * fractionLeft * TIME_TOTAL));
             } else {
-                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360f * oldTimeLeft * TIME_TOTAL / 60));
+                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360f * fractionLeft * TIME_TOTAL / 60));
             }
-            clockPointerPivotMin.SetRotation(Quaternion.Euler(0, 0, 360f * oldTimeLeft));
+            clockPointerPivotMin.SetRotation(Quaternion.Euler(0, 0, 360f * fractionLeft));
             
             // timeState runs 0 (normal), 1 (just crossed warning), 2 (red, single flash), 3
             // (looping flash). Each step runs once, so the red setup is not repeated every frame.
@@ -291,19 +291,19 @@ public partial class BottomBar : MonoBehaviour
     public void PlayWarningAnimation(bool isLoop) {
         warningBg.gameObject.SetActive(true);
         UnityUtil.SetAlpha(warningBg, 0);
-        warningBySequence = DOTween.Sequence()
+        warningBgSequence = DOTween.Sequence()
             .Append(warningBg.DOFade(0.65f, 0.6f).SetEase(Ease.OutCubic))
             .AppendInterval(0.4f)
             .Append(warningBg.DOFade(0, 0.6f).SetEase(Ease.OutCubic))
             .AppendInterval(0.4f);
         if (isLoop) {
-            warningBySequence.SetLoops(-1);
+            warningBgSequence.SetLoops(-1);
         }
     }
 
     public void StopWarningAnimation() {
         warningBg.gameObject.SetActive(false);
-        warningBySequence.Kill(false);
+        warningBgSequence.Kill(false);
     }
 
     /// <summary>
