@@ -28,10 +28,10 @@ public partial class DifferencesListItem : MonoBehaviour
         }
     }
 
-    private void ShowImageDelay(Sprite clueSprite, float delay) {
+    private void ShowImageDelay(Sprite sprite, float delay) {
         Timer.Schedule(delay, () => {
             starImg.gameObject.SetActive(true);
-            ShowImage(clueSprite);
+            ShowImage(sprite);
         }, this);
     }
 
