@@ -229,8 +229,7 @@ public partial class GameController : BaseController
         // the answer index is answerOrder - 1.
         if (this.chapter == 1 && this.level == 1)
         {
-            int order = this.matchCount + 1;
-            this.gameArea.ShowGuide(order, this.gameSession.Answers[answerOrder - 1]);
+            this.gameArea.ShowGuide(this.matchCount + 1, this.gameSession.Answers[answerOrder - 1]);
         }
     }
 
@@ -261,8 +260,6 @@ public partial class GameController : BaseController
                 {
                     Transform canvasTransform = this.canvas.transform;
                     int storyId = this.chapterInfo.StoryId;
-                    Sprite sp = clueSprite;
-                    Clue clue2 = clue;
                     if (callback == null)
                     {
                         callback = delegate ()
@@ -271,7 +268,7 @@ public partial class GameController : BaseController
                             ClueFireworksAnim.Show(answerPosition.Position, differencesListItem.transform.position, null);
                         };
                     }
-                    ClueCollection.Collect(canvasTransform, storyId, sp, clue2, callback);
+                    ClueCollection.Collect(canvasTransform, storyId, clueSprite, clue, callback);
                 }, this);
                 break;
             }
@@ -538,8 +535,7 @@ public partial class GameController : BaseController
             DialogUtil.ShowDialogWithContext<WinDialogContext>("WinDialog", new WinDialogContext(this.chapter, this.level, this.floatVideoAd, isFirstPass, this.inHouseAdLargeImg));
         }, this);
         LevelManager.Instance.Win();
-        int num5 = this.watchHintAdCount;
-        string paramAfter = string.Format("{0}@{1}@{2}", this.wrongCount, num5.ToString(), this.bottomBar.GetElapsedTime());
+        string paramAfter = string.Format("{0}@{1}@{2}", this.wrongCount, this.watchHintAdCount.ToString(), this.bottomBar.GetElapsedTime());
         int levelNumber = (this.chapter - 1) * 10 + this.level;
         PlatformUtils.ReportRealTimeEvent("level_finish", string.Format("L{0:000}_{1:000}", levelNumber, this.levelInfo.Id), paramAfter);
     }

@@ -159,8 +159,7 @@ public partial class PictureArea : MonoBehaviour, IPointerClickHandler
     {
         // dragStartPos is stored in the image's local space. Local coordinates move with the
         // image, so each frame's offset is measured from the grab point.
-        Vector2 beforePivotPos = Input.GetTouch(0).position;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(rawImage.rectTransform, beforePivotPos, imageCamera, out dragStartPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rawImage.rectTransform, Input.GetTouch(0).position, imageCamera, out dragStartPos);
 
         isDragging = true;
         blocksClick = false;

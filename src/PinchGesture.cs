@@ -53,9 +53,8 @@ public partial class PinchGesture : MonoBehaviour
             Touch touch = Input.GetTouch(0);
             if (touch.phase == TouchPhase.Moved && (this.parentObject.transform.localScale.x > MIN_SCALE || parentObject.transform.localScale.y > MIN_SCALE))
             {
-                Touch touch2 = Input.GetTouch(0);
                 // Touch delta in pixels is damped by 0.1 before being added to the world position.
-                Vector3 panDelta = touch2.deltaPosition * 0.1f;
+                Vector3 panDelta = Input.GetTouch(0).deltaPosition * 0.1f;
                 Vector3 targetPos = base.transform.position + panDelta;
                 // Clamp to ±ScreenSize*(scale-1); e.g. ScreenSize.x 5 at scale 1.5 allows x
                 // between -2.5 and 2.5, and at scale 1 pins x to 0.
