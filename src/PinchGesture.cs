@@ -31,7 +31,7 @@ public partial class PinchGesture : MonoBehaviour
         base.transform.parent = this.parentObject.transform;
         // World coordinates of the screen's top-right corner, used as the pan limit per unit of
         // zoom beyond 1.
-        this.ScreenSize = Camera.main.ScreenToWorldPoint(new Vector2((float)Screen.width, (float)Screen.height));
+        this.ScreenSize = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
         this.originalPos = base.transform.position;
         this.isMousePressed = false;
     }
