@@ -145,7 +145,7 @@ public partial class GameController : BaseController
         // or on each tenth display level.
         UserStrategy.retryCountForAd++;
         // The label shows a fixed 300 and is not read from any config value.
-        this.hintCoinText.text = 300.ToString();
+        this.hintCoinText.text = WalletManager.HintCost.ToString();
         new GameObject("FB").AddComponent<facebook_analytics>();
     }
 
