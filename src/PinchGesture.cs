@@ -138,7 +138,7 @@ public partial class PinchGesture : MonoBehaviour
         // otherwise its position is clamped to the zoomed bounds.
         if (Input.touchCount == 2 && (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled || Input.GetTouch(1).phase == TouchPhase.Ended || Input.GetTouch(1).phase == TouchPhase.Canceled))
         {
-            if (this.parentObject.transform.localScale.x < 1f || parentObject.transform.localScale.y < 1f)
+            if (this.parentObject.transform.localScale.x < MIN_SCALE || parentObject.transform.localScale.y < MIN_SCALE)
             {
                 this.parentObject.transform.localScale = Vector3.one;
                 this.parentObject.transform.position = new Vector3(this.originalPos.x * -1f, this.originalPos.y * -1f, this.originalPos.z);
