@@ -139,10 +139,10 @@ public class LevelManager
         // Chapters must be parsed after levels, because they look levels up by id.
         TextAsset jsonChapter = Resources.Load<TextAsset>("chapters");
         JSONNode jsonChapterRoot = JSON.Parse(jsonChapter.text);
-        JSONArray jsonChapterList = (JSONArray)jsonChapterRoot["chapters"].AsArray;
+        JSONArray jsonChapterList = jsonChapterRoot["chapters"].AsArray;
         for (int i = 0; i < jsonChapterList.Count; i++)
         {
-            JSONNode jsonChapterNode = (JSONNode)jsonChapterList[i];
+            JSONNode jsonChapterNode = jsonChapterList[i];
             ChapterInfo chapterInfo = ChapterInfo.ParseChapterInfo(levelInfos, jsonChapterNode, i);
             if (chapterInfo != null)
             {
