@@ -113,13 +113,13 @@ public class LevelManager
             authors[info.LevelId] = info;
         }
 
-        // The JSON key "levels" holds level entries even though the local name says chapters.
+        // The JSON key "levels" holds the level entries.
         TextAsset jsonLevels = Resources.Load<TextAsset>("levels");
         JSONNode jsonLevelRoot = JSON.Parse(jsonLevels.text);
-        JSONArray jsonChapters = jsonLevelRoot["levels"].AsArray;
-        for (int i = 0; i < jsonChapters.Count; i++)
+        JSONArray jsonLevelList = jsonLevelRoot["levels"].AsArray;
+        for (int i = 0; i < jsonLevelList.Count; i++)
         {
-            JSONNode jsonLevel = jsonChapters[i];
+            JSONNode jsonLevel = jsonLevelList[i];
             LevelInfo info = LevelInfo.Parse(jsonLevel);
             if (info != null)
             {
