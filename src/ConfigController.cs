@@ -60,13 +60,13 @@ public class ConfigController: MonoBehaviour
     /// </summary>
     public static JSONNode GetTrigger(string key)
     {
-        var xmlJsonConfig = PlatformUtils.getConfigString();
+        var configJson = PlatformUtils.getConfigString();
         JSONNode node = null;
         try
         {
-            if (!string.IsNullOrEmpty(xmlJsonConfig))
+            if (!string.IsNullOrEmpty(configJson))
             {
-                node = JSON.Parse(xmlJsonConfig);
+                node = JSON.Parse(configJson);
                 node = node[key];
             }
         }catch
