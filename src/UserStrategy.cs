@@ -9,7 +9,7 @@ using Utils;
 /// </summary>
 public class UserStrategy
 {
-    private const int CHALLENGE_UNLOCKED_LEVLES = 60;
+    private const int VIDEO_AD_COOLDOWN_SECONDS = 60;
 
     private static int launchCount;
     private const string PREF_KEY_LAUNCH_COUNT = "us_launch_count";
@@ -120,9 +120,8 @@ public class UserStrategy
         {
             return false;
         }
-        // CHALLENGE_UNLOCKED_LEVLES (60) is used here as a cooldown in seconds after a rewarded
-        // video, not as a level count.
-        if (TimeUtil.GetCurentUnixTimeStamp() - CPlayerPrefs.GetInt(LAST_WATCH_VIDEO_AD_TIME, 0) < CHALLENGE_UNLOCKED_LEVLES)
+        // VIDEO_AD_COOLDOWN_SECONDS (60) is a cooldown in seconds after a rewarded video.
+        if (TimeUtil.GetCurentUnixTimeStamp() - CPlayerPrefs.GetInt(LAST_WATCH_VIDEO_AD_TIME, 0) < VIDEO_AD_COOLDOWN_SECONDS)
         {
             return false;
         }
