@@ -98,8 +98,8 @@ public class UserStrategy
     {
         // The last digit of the level decides it: levels 2, 4, 7, 9, 12, 14 and so on show the
         // button.
-        int lastVal = level % 10;
-        switch (lastVal)
+        int lastDigit = level % 10;
+        switch (lastDigit)
         {
             case 7:
             case 4:
@@ -199,20 +199,20 @@ public class UserStrategy
             };
     }
 
-    private static bool ShouldShowInterstialAdByLevel(int level, List<AdMultipleInfo> result)
+    private static bool ShouldShowInterstialAdByLevel(int level, List<AdMultipleInfo> multiples)
     {
-        if (result == null || result.Count == 0)
+        if (multiples == null || multiples.Count == 0)
         {
             return false;
         }
         // Sorting ascending makes the first entry with level <= info.level the tightest band. This
         // sorts the caller's list in place.
-        result.Sort((AdMultipleInfo x, AdMultipleInfo y) =>
+        multiples.Sort((AdMultipleInfo x, AdMultipleInfo y) =>
         {
             return x.level.CompareTo(y.level);
         });
 
-        foreach (AdMultipleInfo info in result)
+        foreach (AdMultipleInfo info in multiples)
         {
             if (level <= info.level)
             {
