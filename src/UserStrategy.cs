@@ -131,8 +131,7 @@ public class UserStrategy
         {
             return false;
         }
-        List<AdMultipleInfo> list = GetInterstialTimesMultiple();
-        return ShouldShowInterstialAdByLevel(level, list);
+        return ShouldShowInterstialAdByLevel(level, GetInterstialTimesMultiple());
     }
 
     /// <summary>
