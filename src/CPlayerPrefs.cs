@@ -319,8 +319,7 @@ public static class CPlayerPrefs
     /// </summary>
     public static int GetRewardedAdViewCount()
     {
-        int count = GetInt("rewarded_ad_view_count", 0);
-        return count;
+        return GetInt("rewarded_ad_view_count", 0);
     }
 
     /// <summary>
