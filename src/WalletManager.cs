@@ -239,8 +239,7 @@ public class WalletManager
     public int GetHeartCountingTimeLeft()
     {
         int curTime = Utils.TimeUtil.GetCurentUnixTimeStamp();
-        int timeLeft = StartCountDownTime + HeartAutoFillSeconds - curTime;
-        return timeLeft;
+        return StartCountDownTime + HeartAutoFillSeconds - curTime;
     }
 
 }
