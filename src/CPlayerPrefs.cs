@@ -228,9 +228,9 @@ public static class CPlayerPrefs
         return GetBool("ever_show_free_coin_guide", false);
     }
 
-    public static void SetShowFreeCoinGuide(bool usedHint)
+    public static void SetShowFreeCoinGuide(bool isShow)
     {
-        SetBool("ever_show_free_coin_guide", usedHint);
+        SetBool("ever_show_free_coin_guide", isShow);
         PlayerPrefs.Save();
     }
 
@@ -239,9 +239,9 @@ public static class CPlayerPrefs
         return GetBool("ever_show_eraser_guide", false);
     }
 
-    public static void SetShowEraserGuide(bool usedEraser)
+    public static void SetShowEraserGuide(bool isShow)
     {
-        SetBool("ever_show_eraser_guide", usedEraser);
+        SetBool("ever_show_eraser_guide", isShow);
         PlayerPrefs.Save();
     }
 
