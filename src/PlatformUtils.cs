@@ -588,8 +588,8 @@ public partial class PlatformUtils
     if (Application.platform == RuntimePlatform.Android 
         && androidUtility != null)
     {
-      var ret = androidUtility.CallStatic<long>("GetLastQuitTime");
-      return ret/1000L;
+      var lastQuitMillis = androidUtility.CallStatic<long>("GetLastQuitTime");
+      return lastQuitMillis/1000L;
     }
     return Utils.TimeUtil.GetCurentUnixTimeStamp() - 600;
   }
