@@ -71,7 +71,7 @@ public partial class EnergyGroup: MonoBehaviour
             infinteLiveImage.gameObject.SetActive(false);
             energyCount.text = WalletManager.Instance.Hearts.ToString();
             // Five hearts counts as full, and no refill timer is shown then.
-            if(WalletManager.Instance.Hearts >= 5)
+            if(WalletManager.Instance.Hearts >= WalletManager.MaxHeartCount)
             {
                 energyTime.text = "Full";
             }
