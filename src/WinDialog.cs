@@ -165,7 +165,7 @@ public partial class WinDialog : Dialog<WinDialogContext>
     private void PlatButtonAnim(bool isShowRewardBtn)
     {
         //入场动画延时时间
-        float durationTime = 0.4f;
+        float rewardGroupDelay = 0.4f;
         // Without a reward group, buttons come in after 0.6s; with one they wait 2.2s while the
         // group comes in first at 0.4s.
         float delay = 0.6f;
@@ -179,7 +179,7 @@ public partial class WinDialog : Dialog<WinDialogContext>
         PlayFadeAndScaleAnim(btn2.gameObject, delay);
         if (isShowRewardBtn)
         {
-            PlayFadeAndScaleAnim(rewardGroup.gameObject.gameObject, durationTime);
+            PlayFadeAndScaleAnim(rewardGroup.gameObject.gameObject, rewardGroupDelay);
         }
 
     }
