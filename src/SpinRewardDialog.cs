@@ -279,10 +279,10 @@ public partial class SpinRewardDialog : Dialog<SpinRewardDialogContext>
             return;
         }
 
-        SpinRewardItemValue item = itemValues[selectedItemIndex];
+        SpinRewardItemValue itemValue = itemValues[selectedItemIndex];
         // make it can't be selected again
-        item.chance = 0f;
-        itemValues[selectedItemIndex] = item;
+        itemValue.chance = 0f;
+        itemValues[selectedItemIndex] = itemValue;
 
         bool isDelayClose = false;
 
@@ -293,7 +293,7 @@ public partial class SpinRewardDialog : Dialog<SpinRewardDialogContext>
         sequence.AppendInterval(1f);
 
         {
-            switch (item.itemType)
+            switch (itemValue.itemType)
             {
                 case SpinRewardItemType.Coin:
                     {
@@ -302,20 +302,20 @@ public partial class SpinRewardDialog : Dialog<SpinRewardDialogContext>
                             isDelayClose = true;
                         }
 
-                        AddCoinsAnimation.AddCoins(item.itemValue, items[selectedItemIndex].transform.position, true);
+                        AddCoinsAnimation.AddCoins(itemValue.itemValue, items[selectedItemIndex].transform.position, true);
                         AfterGetReward(isSpinAgain, isDelayClose);
                         break;
                     }
                 case SpinRewardItemType.Heart:
                     {
-                        if (item.itemValue == -1)
+                        if (itemValue.itemValue == -1)
                         {
                             GiftRemindDialogContext context = new GiftRemindDialogContext(true);
                             DialogUtil.ShowDialogWithContext("GiftRemindDialog", context);
                             UserStrategy.AddInfiniteLifeEndTime();
                         }
-                        else if (item.itemType > 0) {
-                            AddHeartsAnimation.AddHearts(item.itemValue, items[selectedItemIndex].transform.position, false);
+                        else if (itemValue.itemType > 0) {
+                            AddHeartsAnimation.AddHearts(itemValue.itemValue, items[selectedItemIndex].transform.position, false);
                         }
 
                         AfterGetReward(isSpinAgain, isDelayClose);
