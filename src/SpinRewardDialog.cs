@@ -156,7 +156,7 @@ public partial class SpinRewardDialog : Dialog<SpinRewardDialogContext>
         int hearts = WalletManager.Instance.Hearts;
         // Heart prizes that would push the count past 5 get zero chance; the -1 item, which grants
         // unlimited hearts, is never limited this way.
-        if (addHeart > 0 && hearts + addHeart > 5)
+        if (addHeart > 0 && hearts + addHeart > WalletManager.MaxHeartCount)
         {
             return 0f;
         }
