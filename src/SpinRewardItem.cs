@@ -29,13 +29,13 @@ public partial class SpinRewardItem : MonoBehaviour
     {
         this.itemValue = itemValue;
         Sprite sprite = null;
-        string value = null;
+        string label = null;
 
         questionMarkImage.gameObject.SetActive(false);
         switch (itemValue.itemType)
         {
             case SpinRewardItemType.Coin:
-                value = $"+{itemValue.itemValue}";
+                label = $"+{itemValue.itemValue}";
                 questionMarkImage.gameObject.SetActive(false);
                 itemImage.gameObject.SetActive(true);
                 itemText.gameObject.SetActive(true);
@@ -63,7 +63,7 @@ public partial class SpinRewardItem : MonoBehaviour
             
             case SpinRewardItemType.Random:
                 sprite = null;
-                value = null;
+                label = null;
                 questionMarkImage.gameObject.SetActive(true);
                 itemImage.gameObject.SetActive(false);
                 itemText.gameObject.SetActive(false);
@@ -82,13 +82,13 @@ public partial class SpinRewardItem : MonoBehaviour
 
         // Only Coin sets a label, so every other type ends with the text hidden even if the branch
         // turned it on.
-        if (string.IsNullOrEmpty(value))
+        if (string.IsNullOrEmpty(label))
         {
             itemText.gameObject.SetActive(false);
         }
         else
         {
-            itemText.text = value;
+            itemText.text = label;
             itemText.gameObject.SetActive(true);
         }
     }
