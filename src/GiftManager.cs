@@ -24,8 +24,8 @@ public class GiftManager
 	/// hand.
 	/// </summary>
 	public bool IsShowRewardButton(int level) {
-        int lastVal = level % 10;
-        switch (lastVal)
+        int lastDigit = level % 10;
+        switch (lastDigit)
         {
             case 7:
             case 4:
