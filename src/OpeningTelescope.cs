@@ -11,8 +11,8 @@ public partial class OpeningTelescope : MonoBehaviour
     public static void Show(GameObject prefab, System.Action onComplete) {
         var tele = Instantiate(prefab);
         if(tele) {
-            var clz = tele.GetComponent<OpeningTelescope>();
-            clz.PlayAnim(onComplete);
+            var openingTelescope = tele.GetComponent<OpeningTelescope>();
+            openingTelescope.PlayAnim(onComplete);
         }
     }
 
