@@ -23,9 +23,9 @@ public partial class ClueCollection : MonoBehaviour
     public static void Collect(Transform parent, int storyId, Sprite clueSprite, Clue clue, Action completion) {
         var go = Resources.Load<GameObject>("Prefabs/ClueCollection");
         go = Instantiate(go, parent);
-        var comp = go.GetComponent<ClueCollection>();
-        comp.onCompletion = completion;
-        comp.ShowClue(storyId, clueSprite, clue.Text);
+        var clueCollection = go.GetComponent<ClueCollection>();
+        clueCollection.onCompletion = completion;
+        clueCollection.ShowClue(storyId, clueSprite, clue.Text);
     }
     
     void Start()
@@ -53,9 +53,9 @@ public partial class ClueCollection : MonoBehaviour
     }
 
     private void ShowClueCharacter(int storyId) {
-        var sprite = StoryAssetsManager.Instance.GetStoryClueCharacter(storyId);
-        if (sprite != null) {
-            characterImage.texture = sprite;
+        var characterTexture = StoryAssetsManager.Instance.GetStoryClueCharacter(storyId);
+        if (characterTexture != null) {
+            characterImage.texture = characterTexture;
             characterImage.SetNativeSize();
         }
     }
