@@ -13,8 +13,8 @@ public class ClueFireworksAnim: MonoBehaviour
         var prefab = Resources.Load<GameObject>("Prefabs/Effects/ClueFireworks");
         prefab = Instantiate(prefab);
         prefab.transform.position = from;
-        var ui = prefab.GetComponent<ClueFireworksAnim>();
-        ui.PlayAnim(from, to, onComplete);
+        var fireworks = prefab.GetComponent<ClueFireworksAnim>();
+        fireworks.PlayAnim(from, to, onComplete);
     }
 
     public void PlayAnim(Vector2 from, Vector2 to, Action onComplete)
