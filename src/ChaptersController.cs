@@ -21,15 +21,15 @@ public partial class ChaptersController: BaseController
         for (int i = 0; i < LevelManager.Instance.ChapterCount; i++)
         {
             var cell = Object.Instantiate(cellPrefab, contentTransform);
-            var readIndex = i + 1;
-            var chapter = LevelManager.Instance.GetChapter(readIndex);
+            var chapterOrder = i + 1;
+            var chapter = LevelManager.Instance.GetChapter(chapterOrder);
             // The cell is still added when the chapter is missing, just without info.
             if (chapter != null)
             {
                 var cover = StoryAssetsManager.Instance.GetStoryCover(chapter.StoryId);
                 cell.SetChapterInfo(chapter, cover);
             }
-            if (readIndex == LevelManager.Instance.CurrentChapter)
+            if (chapterOrder == LevelManager.Instance.CurrentChapter)
             {
                 cell.SetChapterFrame(highlightedFrame);
             }
