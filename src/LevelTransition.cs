@@ -33,10 +33,10 @@ public partial class LevelTransition : MonoBehaviour
         var currentChapter = LevelManager.Instance.GetCurrentChapter();
         // Without a current chapter the title and subtitle keep their default text.
         if(currentChapter != null) {
-            var level = LevelManager.Instance.GetLevelInfo(currentChapter, LevelManager.Instance.CurrentLevel);
+            var levelInfo = LevelManager.Instance.GetLevelInfo(currentChapter, LevelManager.Instance.CurrentLevel);
             title.text = currentChapter.Title;
             // Shows the level's Order value, not the CurrentLevel index.
-            subTitle.text = string.Format("Level {0}", level.Order);
+            subTitle.text = string.Format("Level {0}", levelInfo.Order);
         }
 
         PlayStartAnim();
