@@ -32,20 +32,20 @@ public partial class LuckySpinButton : MonoBehaviour {
         // countdown runs out.
         if (speed <= 0) return;
 
-        Vector3 tempR = wheel.transform.rotation.eulerAngles;
+        Vector3 eulerAngles = wheel.transform.rotation.eulerAngles;
         var zPos = speed * Time.deltaTime;
 
-        tempR.z += zPos;
+        eulerAngles.z += zPos;
 
         // Keeps the angle near the 0 to 360 range; Unity normalises eulerAngles again on
         // assignment.
-        if (tempR.z > 360)
-            tempR.z -= 360;
+        if (eulerAngles.z > 360)
+            eulerAngles.z -= 360;
 
-        else if (tempR.z < 360)
-            tempR.z += 360;
+        else if (eulerAngles.z < 360)
+            eulerAngles.z += 360;
 
-        wheel.transform.eulerAngles = tempR;
+        wheel.transform.eulerAngles = eulerAngles;
     }
     
     public void Stop() {
