@@ -33,9 +33,8 @@ public partial class LuckySpinButton : MonoBehaviour {
         if (speed <= 0) return;
 
         Vector3 eulerAngles = wheel.transform.rotation.eulerAngles;
-        var zPos = speed * Time.deltaTime;
 
-        eulerAngles.z += zPos;
+        eulerAngles.z += speed * Time.deltaTime;
 
         // Keeps the angle near the 0 to 360 range; Unity normalises eulerAngles again on
         // assignment.
