@@ -10,17 +10,17 @@ public static class CustomUtil
         button.transform.Find("Image").GetComponent<Image>().sprite = sprite;
     }
 
-    public static void SetGroupAlpha(this GameObject gameObject, float a)
+    public static void SetGroupAlpha(this GameObject gameObject, float alpha)
     {
         // Needs a CanvasGroup on the same object.
         CanvasGroup canvasGroup = gameObject.GetComponent<CanvasGroup>();
-        canvasGroup.alpha = a;
+        canvasGroup.alpha = alpha;
     }
 
-    public static Tweener DoGroupFade(this GameObject gameObject, float a, float duration)
+    public static Tweener DoGroupFade(this GameObject gameObject, float alpha, float duration)
     {
         CanvasGroup canvasGroup = gameObject.GetComponent<CanvasGroup>();
         // Returns the tween so callers can chain, kill or await it.
-        return ShortcutExtensions46.DOFade(canvasGroup, a, duration);
+        return ShortcutExtensions46.DOFade(canvasGroup, alpha, duration);
     }
 }
