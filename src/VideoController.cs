@@ -80,27 +80,27 @@ public class VideoController
         ads.Clear();
     }
 
-    private void Init(AppRewardAd obj)
+    private void Init(AppRewardAd ad)
     {
-        obj.OnVideoLoaded = () =>
+        ad.OnVideoLoaded = () =>
         {
-            Reg.EventDispatcher.DispatchEvent(obj.EventLoaded);
+            Reg.EventDispatcher.DispatchEvent(ad.EventLoaded);
         };
-        obj.OnVideoRewarded = () =>
+        ad.OnVideoRewarded = () =>
         {
-            Reg.EventDispatcher.DispatchEventWith<string>(obj.EventRewarded, String.Empty);
+            Reg.EventDispatcher.DispatchEventWith<string>(ad.EventRewarded, String.Empty);
             // The reward counter goes up only on the rewarded callback, not on close or click.
             CPlayerPrefs.AddRewardTimes();
         };
-        obj.OnVideoClosed = () => { Reg.EventDispatcher.DispatchEvent(obj.EventClosed); };
-        obj.OnVideoClicked = () => { Reg.EventDispatcher.DispatchEvent(obj.EventClicked); };
+        ad.OnVideoClosed = () => { Reg.EventDispatcher.DispatchEvent(ad.EventClosed); };
+        ad.OnVideoClicked = () => { Reg.EventDispatcher.DispatchEvent(ad.EventClicked); };
     }
 
-    private void Destroy(AppRewardAd obj)
+    private void Destroy(AppRewardAd ad)
     {
-        obj.OnVideoLoaded = null;
-        obj.OnVideoRewarded = null;
-        obj.OnVideoClosed = null;
-        obj.OnVideoClicked = null;
+        ad.OnVideoLoaded = null;
+        ad.OnVideoRewarded = null;
+        ad.OnVideoClosed = null;
+        ad.OnVideoClicked = null;
     }
 }
