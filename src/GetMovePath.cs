@@ -18,37 +18,37 @@ public class GetMovePath
         // Half the distance sets how far the control point may stray from the midpoint.
         float dis = Vector3.Distance(start, target)/2;
         
-        float x2 = (start.x+target.x)/2;
-        float y2 = (start.y+target.y)/2;
+        float midX = (start.x+target.x)/2;
+        float midY = (start.y+target.y)/2;
 
-        float x3 = 0;
-        float y3 = 0;
+        float controlX = 0;
+        float controlY = 0;
         switch (type)
         {
             case ParticleMoveType.LeftUp:
-                x3 = x2 + UnityEngine.Random.Range(-dis, -dis/4);
+                controlX = midX + UnityEngine.Random.Range(-dis, -dis/4);
                 // Range takes its bounds in either order, so this means dis/4 up to dis.
-                y3 = y2 + UnityEngine.Random.Range(dis, dis/4);
+                controlY = midY + UnityEngine.Random.Range(dis, dis/4);
                 break;
             case ParticleMoveType.LeftUpSmall:
-                x3 = x2 + UnityEngine.Random.Range(-dis/2, -dis/4);
-                y3 = y2 + UnityEngine.Random.Range(dis/2, dis/4);
+                controlX = midX + UnityEngine.Random.Range(-dis/2, -dis/4);
+                controlY = midY + UnityEngine.Random.Range(dis/2, dis/4);
                 break;
             case ParticleMoveType.RightUpSmall:
-                x3 = x2 + UnityEngine.Random.Range(dis/2, dis/4);
-                y3 = y2 + UnityEngine.Random.Range(dis/2, dis/4);
+                controlX = midX + UnityEngine.Random.Range(dis/2, dis/4);
+                controlY = midY + UnityEngine.Random.Range(dis/2, dis/4);
                 break;
             case ParticleMoveType.Circle:
-                x3 = x2 + UnityEngine.Random.Range(-dis/2, dis/2);
-                y3 = y2 + UnityEngine.Random.Range(-dis/2, dis/2);
+                controlX = midX + UnityEngine.Random.Range(-dis/2, dis/2);
+                controlY = midY + UnityEngine.Random.Range(-dis/2, dis/2);
                 break;
             default:
-                x3 = x2 + UnityEngine.Random.Range(-dis, -dis/4);
-                y3 = y2 + UnityEngine.Random.Range(dis, dis/4);
+                controlX = midX + UnityEngine.Random.Range(-dis, -dis/4);
+                controlY = midY + UnityEngine.Random.Range(dis, dis/4);
                 break;
         }
 
-        Vector2 temp = new Vector2(x3, y3);
+        Vector2 controlPoint = new Vector2(controlX, controlY);
 
         List<Vector3> positions = new List<Vector3>();
         
@@ -57,8 +57,8 @@ public class GetMovePath
         float each = UnityEngine.Random.Range(25f, 50f);
         for (int node = 0; node < 100; node++)
         {
-            Vector3 pos1 = Vector3.Lerp(start, temp, node/each); 
-            Vector3 pos2 = Vector3.Lerp(temp, target, node/each); 
+            Vector3 pos1 = Vector3.Lerp(start, controlPoint, node/each); 
+            Vector3 pos2 = Vector3.Lerp(controlPoint, target, node/each); 
             
             Vector3 pos3 = Vector3.Lerp(pos1, pos2, node/each); 
             
