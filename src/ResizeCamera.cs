@@ -11,10 +11,10 @@ public partial class ResizeCamera : MonoBehaviour
 
         // 0.5625 is 9 divided by 16, so with a 9:16 portrait screen the size is 9.6 and the
         // visible height is 19.2 units.
-        float orthographicSize = 0.5625f;
+        float referenceRatio = 0.5625f;
         float screenRatio = (float)Screen.width / (float)Screen.height;
         // Size is inversely proportional to width over height, so the visible width stays fixed
         // and narrower screens show more height.
-        myCamera.orthographicSize = orthographicSize / screenRatio * 9.6f;
+        myCamera.orthographicSize = referenceRatio / screenRatio * 9.6f;
     }
 }
