@@ -96,8 +96,8 @@ public class DownloadManager {
     /// deleted. The "vdad_*" pattern also matches .tmp files.
     /// </summary>
     public void DeleteOldFiles() {
-        DirectoryInfo direction = new DirectoryInfo(Application.persistentDataPath);
-        FileInfo[] files = direction.GetFiles(PREFIX + "*");
+        DirectoryInfo directory = new DirectoryInfo(Application.persistentDataPath);
+        FileInfo[] files = directory.GetFiles(PREFIX + "*");
 
         if(files.Length > MAX_CACHE_NUM) {
             var list = files.OrderBy(f => f.LastWriteTime);
