@@ -86,9 +86,9 @@ public partial class RedirectManager : MonoBehaviour
                     {
                         // A single Read of at most 80 characters. All 80 slots are appended,
                         // including any that were not filled.
-                        char[] cs = new char[80];
-                        reader.Read(cs, 0, cs.Length);
-                        foreach (char ch in cs)
+                        char[] buffer = new char[80];
+                        reader.Read(buffer, 0, buffer.Length);
+                        foreach (char ch in buffer)
                         {
                             html += ch.ToString();
                         }
