@@ -90,10 +90,10 @@ public partial class FloatVideoAd : MonoBehaviour {
             return;
         }
 
-        DownloadManager downloadFile = new DownloadManager ();
+        DownloadManager downloadManager = new DownloadManager ();
         // The download callback only sets flags; the player is set up on the next Update, on the
         // main thread.
-        downloadFile.DownloadFile (adContent.videoUrl, OnDownloadCompleted);
+        downloadManager.DownloadFile (adContent.videoUrl, OnDownloadCompleted);
 
         title.text = adContent.title;
         callToActionTxt.text = adContent.callToAction;
@@ -157,8 +157,8 @@ public partial class FloatVideoAd : MonoBehaviour {
     /// </summary>
     public void ShowAtRandomPosition (GameObject[] floatVideoAdPositions) {
         this.floatVideoAdPositions = floatVideoAdPositions;
-        int rNum = UnityEngine.Random.Range (0, floatVideoAdPositions.Length);
-        GameObject randomPosition = floatVideoAdPositions[rNum];
+        int randomIndex = UnityEngine.Random.Range (0, floatVideoAdPositions.Length);
+        GameObject randomPosition = floatVideoAdPositions[randomIndex];
 
         transform.position = randomPosition.transform.position;
 
@@ -226,8 +226,8 @@ public partial class FloatVideoAd : MonoBehaviour {
             return null;
         }
 
-        int randomNum = UnityEngine.Random.RandomRange(0, adContents.Length);
-        AdContent tempAdContent = adContents[randomNum];
+        int randomIndex = UnityEngine.Random.RandomRange(0, adContents.Length);
+        AdContent tempAdContent = adContents[randomIndex];
         // Duplicates are not added, so the count reaches the array length only once every distinct
         // offer has been drawn.
         if(!randomedList.Contains(tempAdContent))
