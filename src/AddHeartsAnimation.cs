@@ -60,24 +60,24 @@ public partial class AddHeartsAnimation : MonoBehaviour
         seq.SetUpdate(true);
     }
     
-    public static void AddHearts(int hearts, Vector3 from, bool caclCoinNum = true)
+    public static void AddHearts(int hearts, Vector3 from, bool calcHeartNum = true)
     {
         AddHeartsAnimation prefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
         AddHeartsAnimation anim = Instantiate(prefab);
         anim.GetComponent<Canvas>().worldCamera = Camera.main;
-        // With caclCoinNum false the raw amount sets the icon count, so big amounts spawn one
+        // With calcHeartNum false the raw amount sets the icon count, so big amounts spawn one
         // object per heart.
-        int numAnimHearts = caclCoinNum ? CalculateAnimHearts(hearts) : hearts;
+        int numAnimHearts = calcHeartNum ? CalculateAnimHearts(hearts) : hearts;
         anim.PlayHeartsAnimation(hearts, from, numAnimHearts);
     }
 
-    public static void AddHearts(int hearts, Vector3 from, int coinMultiplier)
+    public static void AddHearts(int hearts, Vector3 from, int heartMultiplier)
     {
         AddHeartsAnimation prefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
         AddHeartsAnimation anim = Instantiate(prefab);
         anim.GetComponent<Canvas>().worldCamera = Camera.main;
         // The multiplier scales only the icon count, not the hearts granted.
-        int numAnimHearts = CalculateAnimHearts(hearts) * coinMultiplier;
+        int numAnimHearts = CalculateAnimHearts(hearts) * heartMultiplier;
         anim.PlayHeartsAnimation(hearts, from, numAnimHearts);
     }
 
