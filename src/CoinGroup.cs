@@ -32,7 +32,7 @@ public partial class CoinGroup: MonoBehaviour
             // 0.1s of 0.5s with 100 coins to go adds 20.
             var count = (int)(deltaTime / countDownTime * (WalletManager.Instance.Coins - currentDisplayCount));
             countDownTime -= deltaTime;
-            var displayCount = (int) (currentDisplayCount + count);
+            var displayCount = currentDisplayCount + count;
             if(countDownTime <= 0)
             {
                 // Snaps to the exact balance at the end so rounding down never leaves the display
