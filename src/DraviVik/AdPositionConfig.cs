@@ -59,11 +59,11 @@ namespace DraviVik {
         /// ad_network 1 is Facebook and 2 is AdMob; any other value matches neither check.
         /// </summary>
         public bool IsFaceBook() {
-            return ad_network == 1;
+            return ad_network == (int)ADNetworkType.AudienceNetwork;
         }
 
         public bool IsAdmob() {
-            return ad_network == 2;
+            return ad_network == (int)ADNetworkType.Admob;
         }
     }
 }
