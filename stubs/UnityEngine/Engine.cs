@@ -164,7 +164,7 @@ namespace UnityEngine
                     foreach (var c in all)
                         if (c is MonoBehaviour mb && mb.awoken) Guard(() => Messages.Call(mb, "OnDestroy"));
                 foreach (var c in all) { if (c is MonoBehaviour mb) mb.StopAllCoroutines(); c.destroyed = true; }
-                foreach (var g in go.GetComponentsInChildren<Transform>(true)) g.gameObject.destroyed = true;
+                foreach (var t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.destroyed = true;
                 go.destroyed = true;
                 var p = go.transform.parentField;
                 if (p != null) p.children.Remove(go.transform);

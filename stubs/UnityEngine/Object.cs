@@ -135,11 +135,11 @@ namespace UnityEngine
             Collect(this, includeInactive, list);
             return list.ToArray();
         }
-        static void Collect<T>(GameObject go, bool inactive, List<T> list)
+        static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
         {
-            if (!inactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeInHierarchy) return;
             foreach (var c in go.components) if (!c.destroyed && c is T t) list.Add(t);
-            foreach (var ch in go.transform.children.ToArray()) Collect(ch.gameObject, inactive, list);
+            foreach (var ch in go.transform.children.ToArray()) Collect(ch.gameObject, includeInactive, list);
         }
         // A method with no receiver is logged as an error.
         public void SendMessage(string methodName, object value)
