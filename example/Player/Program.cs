@@ -193,8 +193,8 @@ static class Program
 		WalletManager w = WalletManager.Instance;
 		Console.WriteLine($"coins: {w.Coins}  hearts: {(w.IsHeartsInfinite() ? "infinite" : w.Hearts.ToString())}");
 		// What Engine.Click would click: an enabled, interactable Button under no CanvasGroup that blocks it.
-		IEnumerable<Button> live = Buttons(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Engine.Blocked(b.transform));
-		Console.WriteLine("buttons: " + string.Join(", ", live.Select(b => b.name).Distinct()));
+		IEnumerable<Button> clickable = Buttons(Dialogs().FirstOrDefault()).Where(b => b.isActiveAndEnabled && b.interactable && !Engine.Blocked(b.transform));
+		Console.WriteLine("buttons: " + string.Join(", ", clickable.Select(b => b.name).Distinct()));
 	}
 
 	const string Help = @"press NAME [ARG]       top dialog, else the screen: the Button named NAME, else its public method NAME(ARG)
