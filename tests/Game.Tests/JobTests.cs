@@ -439,8 +439,7 @@ public class JobTests : GameTest
 	{
 		StartLevel(1, 2);
 		Win();
-		string output = Output.ToString();
-		Assert.Contains("[analytics] realtime level_finish,L002_002,0@0@", output);
+		Assert.Contains("[analytics] realtime level_finish,L002_002,0@0@", Output.ToString());
 		Assert.Contains(Engine.LiveObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()), m => m.GetType().Name == "AndroidFacebookGameObject");
 	}
 }
