@@ -41,8 +41,8 @@ public class AuthorInfo
     public static AuthorInfo Parse(JSONNode node)
     {
         int levelId = node["level"].AsInt;
-        string author = (string)node["author"];
-        string url = (string)node["url"];
+        string author = node["author"];
+        string url = node["url"];
 
         AuthorInfo info = new AuthorInfo();
         info.LevelId = levelId;

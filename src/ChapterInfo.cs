@@ -17,8 +17,8 @@ public class ChapterInfo
     public static ChapterInfo ParseChapterInfo(Dictionary<int, LevelInfo> levelInfos, JSONNode jsonNode, int index)
     {
         int order = index + 1;
-        string title = (string)jsonNode["title"];
-        string description = (string)jsonNode["description"];
+        string title = jsonNode["title"];
+        string description = jsonNode["description"];
         int storyId = 0;
         // The story id stays 0 unless "story" is numeric.
         if (jsonNode["story"].IsNumber)

@@ -22,8 +22,8 @@ public class Clue
     {
         Clue clue = new Clue();
         clue.Order = node["order"].AsInt;
-        clue.Key = (string)node["key"];
-        clue.Text = (string)node["text"];
+        clue.Key = node["key"];
+        clue.Text = node["text"];
         return clue;
     }
 

@@ -35,9 +35,9 @@ public class ShopItem
     public static ShopItem Parse(JSONNode node)
     {
         ShopItem shopItem = new ShopItem();
-        shopItem.GooglePlaySKU = (string)node["sku_gp"];
-        shopItem.AppStoreSKU = (string)node["sku_ios"];
-        shopItem.Price = (string)node["price"];
+        shopItem.GooglePlaySKU = node["sku_gp"];
+        shopItem.AppStoreSKU = node["sku_ios"];
+        shopItem.Price = node["price"];
         shopItem.Amount = node["amount"].AsInt;
         // Title is the amount as text, not a separate field.
         shopItem.Title = node["amount"].AsInt.ToString();
