@@ -21,8 +21,7 @@ public partial class ChapterCell : MonoBehaviour
         chapterText.text = chapterInfo.Title;
 
         bool isLocked = true;
-        int passChapter = LevelManager.Instance.PassedChapter;
-        if (passChapter + 1 >= chapterInfo.Id)
+        if (LevelManager.Instance.PassedChapter + 1 >= chapterInfo.Id)
         {
             isLocked = false;
         }

@@ -221,16 +221,15 @@ public partial class GameArea : MonoBehaviour
         var upAnswerPos = upArea.ZoomIn(answer.Position);
         var downAnswerPos = downArea.ZoomIn(answer.Position);
 
-        HintMagnifier hintMagnifier = null;
         Vector3 highlightTargetPos;
         if (Random.Range(0, 2) == 0)
         {
-            hintMagnifier = upArea.ShowHint(answer.Position);
+            upArea.ShowHint(answer.Position);
             highlightTargetPos = upAnswerPos;
         }
         else
         {
-            hintMagnifier = downArea.ShowHint(answer.Position);
+            downArea.ShowHint(answer.Position);
             highlightTargetPos = downAnswerPos;
         }
 

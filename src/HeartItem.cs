@@ -38,7 +38,7 @@ public partial class HeartItem : MonoBehaviour
         shakeCount++;
         // Amplitude grows 2, 4, 6, 8, 10 over the five rounds.
         shakeX += 2f;
-        var seq = DOTween.Sequence()
+        DOTween.Sequence()
             .Append(heartImg.rectTransform.DOLocalMove(new Vector2(shakeX, 0), SHAKE_DURATION, false).SetEase(Ease.Flash))
             .Append(heartImg.rectTransform.DOLocalMove(new Vector2(0, 0), SHAKE_DURATION, false).SetEase(Ease.Linear))
             .Append(heartImg.rectTransform.DOLocalMove(new Vector2(-shakeX, 0), SHAKE_DURATION, false).SetEase(Ease.Flash))

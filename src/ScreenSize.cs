@@ -11,7 +11,6 @@ public class ScreenSize
 	public static float GetHeight(CanvasScaler canvasScaler)
 	{
 		float canvasScalerWidth = canvasScaler.referenceResolution.x;
-		float canvasScalerHeight = canvasScaler.referenceResolution.y;
 
 		float match = Screen.width / canvasScalerWidth;
 		return Screen.height / match;

@@ -28,7 +28,6 @@ public partial class SpinRewardItem : MonoBehaviour
     public void SetItemValue(SpinRewardItemValue itemValue)
     {
         this.itemValue = itemValue;
-        Sprite sprite = null;
         string label = null;
 
         questionMarkImage.gameObject.SetActive(false);
@@ -62,7 +61,6 @@ public partial class SpinRewardItem : MonoBehaviour
                 break;
             
             case SpinRewardItemType.Random:
-                sprite = null;
                 label = null;
                 questionMarkImage.gameObject.SetActive(true);
                 itemImage.gameObject.SetActive(false);
