@@ -179,7 +179,7 @@ public partial class WinDialog : Dialog<WinDialogContext>
         PlayFadeAndScaleAnim(btn2.gameObject, delay);
         if (isShowRewardBtn)
         {
-            PlayFadeAndScaleAnim(rewardGroup.gameObject.gameObject, rewardGroupDelay);
+            PlayFadeAndScaleAnim(rewardGroup.gameObject, rewardGroupDelay);
         }
 
     }
@@ -192,7 +192,7 @@ public partial class WinDialog : Dialog<WinDialogContext>
         button.transform.localScale = Vector3.zero;
 
         Sequence sequence = DOTween.Sequence();
-        sequence.Join(CustomUtil.DoGroupFade(button.gameObject, 1, duration).SetDelay(delay));
+        sequence.Join(CustomUtil.DoGroupFade(button, 1, duration).SetDelay(delay));
         sequence.Join(button.transform.DOScale(1, duration).SetDelay(delay));
         // Runs in unscaled time, so it still plays if the game is paused.
         sequence.SetUpdate(true);
