@@ -416,7 +416,7 @@ public partial class GameController : BaseController
         float dialogDelay = 2.3f;
         // The time-out offer is shown at most once per level, and only when the wallet holds at
         // least 200 coins. Any other fail opens the failure dialog after 2.3 s.
-        if (!this.timeOutHasShown && WalletManager.Instance.Coins >= 200)
+        if (!this.timeOutHasShown && WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins)
         {
             this.timeOutHasShown = true;
             DialogUtil.ShowDialogWithContext<TimeOutDialogContext>("TimeOutDialog", new TimeOutDialogContext(this.chapter, false)
