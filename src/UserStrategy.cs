@@ -120,7 +120,6 @@ public class UserStrategy
         {
             return false;
         }
-        // VIDEO_AD_COOLDOWN_SECONDS (60) is a cooldown in seconds after a rewarded video.
         if (TimeUtil.GetCurentUnixTimeStamp() - CPlayerPrefs.GetInt(LAST_WATCH_VIDEO_AD_TIME, 0) < VIDEO_AD_COOLDOWN_SECONDS)
         {
             return false;
