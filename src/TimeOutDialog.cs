@@ -22,8 +22,7 @@ public partial class TimeOutDialog : Dialog<TimeOutDialogContext>
 
         chapterInfo = LevelManager.Instance.GetChapter(dialogContext.Chapter);
 
-        // 200 coins buy 60 seconds; OnAddTime checks the same 200 again, so change both places
-        // together.
+        // 200 coins buy 60 seconds; OnAddTime checks the same price again.
         bool hasEnoughCoins = WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins;
 
         consumeCoinButton.SetActive(hasEnoughCoins);
